@@ -1,0 +1,13 @@
+namespace Daldevel.NativeSessions
+{
+    /// <summary>
+    /// VNCSession holds Lock while native code draws into the memory at Handle.
+    /// </summary>
+    public interface IMemoryBuffer
+    {
+        int Size { get; }
+        IntPtr Handle { get; }
+        object Lock { get; }
+        public void Dispose();
+    }
+}
