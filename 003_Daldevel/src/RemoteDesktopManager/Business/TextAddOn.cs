@@ -5,8 +5,6 @@ using RemoteDesktopManager.AddOn;
 using System;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
-using Daldevel.RemoteDesktopManager.Business.WebAuth;
-using Daldevel.RemoteDesktopManager.PlatformAbstraction;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

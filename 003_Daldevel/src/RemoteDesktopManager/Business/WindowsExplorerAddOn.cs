@@ -2,17 +2,13 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.RpcProtocol;
 using Daldevel.RemoteDesktopManager.Services;
 using RemoteDesktopManager.AddOn;
-using RemoteDesktopManager.Helpers;
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.PlatformAbstraction;
 using System;
 using System.Diagnostics;
 using Daldevel.Net;
 using Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.PlatformAbstraction.Connectors;
 using Daldevel.Drawing;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -250,7 +250,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var clipboard = GetClipboard();
 
             // When another owner takes the clipboard, the remaining values are dropped.
-            clipboard.SetWithData(new[] { new TargetEntry("UTF8_STRING", TargetFlags.SameApp | TargetFlags.OtherApp, 0) },
+            clipboard.SetWithData(new[] { new TargetEntry("UTF8_STRING", TargetFlags.App | TargetFlags.OtherApp, 0) },
                 (clip, data, info) =>
                 {
                     if (ClipboardData.Count == 0)

@@ -1,0 +1,6 @@
+namespace Daldevel.NativeSessions
+{
+    public interface IRDPClientProxy
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Daldevel.Drawing;
+
+namespace Core.Graphics
+{
+    public interface IBitmapWrapper
+    {
+        Image ToImage();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Daldevel.Net
+{
+    public class ModifiedSinceResponse
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace RemoteDesktopManager.AddOn
+{
+    public static class AddOnServices
+    {
+        public static void Init(IAddOnServices services)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

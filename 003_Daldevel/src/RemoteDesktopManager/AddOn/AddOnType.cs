@@ -1,0 +1,12 @@
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace RemoteDesktopManager.AddOn
+{
+    public enum AddOnType
+    {
+        Session,
+        VPN,
+        SessionImport,
+        SessionTool,
+    }
+}

@@ -1,0 +1,8 @@
+namespace RemoteDesktopManager.AddOn
+{
+    public interface IAddOn
+    {
+        string Name { get; }
+        Guid AddOnID { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RemoteDesktopManager.AddOn
+{
+    public interface IApplicationToolAddOn
+    {
+        Guid AddOnID { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace RemoteDesktopManager.AddOn
+{
+    public interface ISessionAddOn : IAddOn
+    {
+        bool SupportEmbedded { get; }
+        bool SupportExternal { get; }
+    }
+}

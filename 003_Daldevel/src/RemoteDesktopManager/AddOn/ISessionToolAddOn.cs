@@ -1,0 +1,6 @@
+namespace RemoteDesktopManager.AddOn
+{
+    public interface ISessionToolAddOn : IAddOn
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class BatchActionParameter
+    {
+        public BatchActionParameter()
+        {
+        }
+    }
+}

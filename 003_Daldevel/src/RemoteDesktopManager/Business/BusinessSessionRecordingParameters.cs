@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class BusinessSessionRecordingParameters
+    {
+        public static BusinessSessionRecordingParameters Get()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

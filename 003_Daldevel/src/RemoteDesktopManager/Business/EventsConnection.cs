@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class EventsConnection
+    {
+        public string AfterConnectionTypingMacroPassword { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ChromeProxyType
+    {
+        HttpProxy,
+        HttpsProxy,
+        Socks4Proxy,
+        Socks5Proxy,
+        ManualConfigureProxy,
+    }
+}

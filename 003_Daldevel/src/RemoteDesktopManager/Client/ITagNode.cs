@@ -1,0 +1,9 @@
+using Daldevel.Rpc.Rpc;
+
+namespace Daldevel.RemoteDesktopManager.Client
+{
+    public interface ITagNode
+    {
+        object Tag { get; }
+    }
+}

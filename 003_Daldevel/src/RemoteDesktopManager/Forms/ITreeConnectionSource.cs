@@ -1,0 +1,9 @@
+using Daldevel.RemoteDesktopManager.Client;
+
+namespace Daldevel.RemoteDesktopManager.Forms
+{
+    public interface ITreeConnectionSource
+    {
+        IEnumerable<ITreeListNode> CurrentSelectedNodes { get; }
+    }
+}

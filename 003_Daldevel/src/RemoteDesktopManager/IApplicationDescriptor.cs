@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public interface IApplicationDescriptor
+    {
+        string ApplicationTag { get; }
+    }
+}

@@ -1,0 +1,60 @@
+using Daldevel.NativeSessions;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class ConnectionManager
+    {
+        public static Connection Prepare(Connection connection, bool a, bool b, bool c, bool d, bool e, bool f, CredentialResolveMode mode, object g, object h, object i, bool j)
+        {
+            throw new NotImplementedException();
+        }
+        public static Connection CreateConnectionDynamicInstance(ConnectionType type, bool x)
+        {
+            throw new NotImplementedException();
+        }
+        public static string ExtractPassword(Connection connection, CredentialResolveMode mode, bool x)
+        {
+            throw new NotImplementedException();
+        }
+        public static string ExtractDomain(Connection connection, bool x)
+        {
+            throw new NotImplementedException();
+        }
+        public static string ExtractUserName(Connection connection, bool x)
+        {
+            throw new NotImplementedException();
+        }
+        public static Connection[] ChangeConnectionsIDs(Connection[] connections, object x)
+        {
+            throw new NotImplementedException();
+        }
+        public static Connection CreateVirtualGroupConnection(string group)
+        {
+            throw new NotImplementedException();
+        }
+        public static Connection CreateGroupConnection(string group)
+        {
+            throw new NotImplementedException();
+        }
+        public static BaseConnectionDataSource DataSource { get; set; }
+        public static void SaveConnection(BaseConnectionDataSource ds, Connection connection, object x, bool a, bool b)
+        {
+            throw new NotImplementedException();
+        }
+        public static string FormatCopyName(string name, ConnectionType type, string group, ConnectionEngine engine)
+        {
+            throw new NotImplementedException();
+        }
+        public static void DeleteConnection(BaseConnectionDataSource ds, Connection connection)
+        {
+            throw new NotImplementedException();
+        }
+        public static void OpenConnection(Connection connection, OpenConnectionMode mode)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class DataSourceManager
+    {
+        public static string DBID { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class GlobalConnectionManager
+    {
+        public static bool IsCurrent { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class OfflineManager
+    {
+        public static bool IsOffline { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Security;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class StringUtils
+    {
+        public static string NullToEmpty(this string s)
+        {
+            throw new NotImplementedException();
+        }
+        public static string EnsureTraillingSlash(string s)
+        {
+            throw new NotImplementedException();
+        }
+        public static string FromSecureString(SecureString s)
+        {
+            throw new NotImplementedException();
+        }
+        public static bool IsNullOrEmpty(SecureString s)
+        {
+            throw new NotImplementedException();
+        }
+        public static bool IsGuid(string s)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class SystemManager
+    {
+        public static string AssemblyVersion { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static class UrlConsts
+    {
+        public const string DALDEVEL_STORE = "https://vendor.example/store";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public class ProductLicense
+    {
+        public enum ProductNames
+        {
+            RemoteDesktopManager,
+        }
+    }
+}

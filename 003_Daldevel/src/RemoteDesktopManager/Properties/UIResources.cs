@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static class UIResources
+    {
+        public static string mnuAutomaticAutofillWeb { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum RDPGatewayProfileUsageMethod
+    {
+        SpecificSettings,
+    }
+}

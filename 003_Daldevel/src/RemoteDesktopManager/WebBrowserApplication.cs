@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum WebBrowserApplication
+    {
+        None,
+        GoogleChrome,
+        Chrome,
+        InternetExplorer,
+        Firefox,
+        Safari,
+        Opera,
+        Edge,
+    }
+}

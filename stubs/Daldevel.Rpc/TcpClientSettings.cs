@@ -1,0 +1,9 @@
+namespace Daldevel.Rpc.Rpc
+{
+    public class TcpClientSettings
+    {
+        public TcpClientSettings(string host, int port)
+        {
+        }
+    }
+}

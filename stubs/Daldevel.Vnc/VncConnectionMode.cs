@@ -1,0 +1,6 @@
+namespace Daldevel.Vnc.Native
+{
+    public enum VncConnectionMode
+    {
+    }
+}

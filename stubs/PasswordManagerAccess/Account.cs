@@ -1,0 +1,6 @@
+namespace PasswordManagerAccess.ZohoVault
+{
+    public class Account
+    {
+    }
+}
