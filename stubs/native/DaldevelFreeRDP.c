@@ -50,6 +50,7 @@ typedef struct
 	size_t bufferSize;
 	INT64 lastCursorId;
 	CliprdrClientContext* cliprdr;
+	BOOL clipboardReady;
 	DispClientContext* disp;
 	char* clipboardText;
 	pReceiveChannelData receiveChannelData;
@@ -182,6 +183,7 @@ static UINT cliprdr_monitor_ready(CliprdrClientContext* cliprdr, const CLIPRDR_M
 	caps.cCapabilitiesSets = 1;
 	caps.capabilitySets = (CLIPRDR_CAPABILITY_SET*)&general;
 	cliprdr->ClientCapabilities(cliprdr, &caps);
+	((DaldevelContext*)cliprdr->custom)->clipboardReady = TRUE;
 	return cliprdr_send_format_list((DaldevelContext*)cliprdr->custom);
 }
 
@@ -261,7 +263,10 @@ static void on_channel_disconnected(void* context, ChannelDisconnectedEventArgs*
 {
 	DaldevelContext* c = (DaldevelContext*)context;
 	if (strcmp(e->name, CLIPRDR_SVC_CHANNEL_NAME) == 0)
+	{
 		c->cliprdr = NULL;
+		c->clipboardReady = FALSE;
+	}
 	else if (strcmp(e->name, DISP_DVC_CHANNEL_NAME) == 0)
 		c->disp = NULL;
 }
@@ -524,19 +529,19 @@ BOOL DaldevelFreeRDP_SendMonitorLayout(rdpContext* context, UINT32 width, UINT32
 	return c->disp->SendMonitorLayout(c->disp, 1, &layout) == CHANNEL_RC_OK;
 }
 
-/* Offers the text to the server; needs the server to open the clipboard channel. */
+/* Offers the text to the server once its clipboard is ready (it sent Monitor Ready). */
 BOOL DaldevelFreeRDP_SendClipboard(rdpContext* context, const char* text)
 {
 	DaldevelContext* c = (DaldevelContext*)context;
 	free(c->clipboardText);
 	c->clipboardText = _strdup(text);
-	return c->cliprdr && cliprdr_send_format_list(c) == CHANNEL_RC_OK;
+	return c->cliprdr && c->clipboardReady && cliprdr_send_format_list(c) == CHANNEL_RC_OK;
 }
 
-/* Needs the server to have joined a channel of that name. */
+/* Needs the server to have joined a channel of that name; FreeRDP gives 0xFFFF for none. */
 BOOL DaldevelFreeRDP_SendOnChannel(rdpContext* context, const char* name, const char* data)
 {
 	freerdp* instance = context->instance;
 	UINT16 id = freerdp_channels_get_id_by_name(instance, name);
-	return id && instance->SendChannelData(instance, id, (const BYTE*)data, strlen(data));
+	return id != UINT16_MAX && instance->SendChannelData(instance, id, (const BYTE*)data, strlen(data));
 }

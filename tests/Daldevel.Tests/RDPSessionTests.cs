@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using Daldevel.NativeSessions;
 using Daldevel.NativeSessions.Enums;
+using Daldevel.RemoteDesktopManager;
 using Xunit;
 
 namespace Daldevel.Tests
@@ -86,7 +87,7 @@ namespace Daldevel.Tests
 
         private RDPSession NewSession(int port) => new()
         {
-            Configuration = new RDPConfiguration { Host = "127.0.0.1", Port = port, Username = ShadowServerFixture.User, UseNLA = true, UseTLS = true, ScreenColor = 32 },
+            Configuration = new RDPConfiguration { Host = "127.0.0.1", Port = port, Username = ShadowServerFixture.User, UseNLA = true, UseTLS = true, ScreenColor = 32, RedirectClipboard = true },
             OnAuthentication = (ref string user, ref string password, ref string domain) =>
             {
                 password = ShadowServerFixture.Secret;
@@ -121,13 +122,22 @@ namespace Daldevel.Tests
             session.StartUpdateProcess();
             WaitFor(() => regions > 0 && Pixel(session, 20, 20) == 0x3366cc);
 
-            // Into the xev window, a click and the key 'a' (X keycode 38).
+            // The shadow server has no clipboard, display control or custom channel: nothing may
+            // be sent on them, or it drops the connection.
+            session.SendClipboard("text");
+            session.SendOnVirtualChannel("custom", "data");
+            Assert.False(session.SendMonitorLayout(800, 600));
+
+            // Into the xev window, a click, the key 'a' (X keycode 38) and Return.
             session.SendMouseInput(RDPConstants.PTRFLAGS_MOVE, 150, 150);
             session.SendMouseInput(RDPConstants.PTRFLAGS_LBUTTON | RDPConstants.PTRFLAGS_DOWN, 150, 150);
             session.SendMouseInput(RDPConstants.PTRFLAGS_LBUTTON, 150, 150);
             session.SendKeyboardInput(38u, true);
             session.SendKeyboardInput(38u, false);
-            WaitFor(() => server.XevOutput.Contains("ButtonPress") && server.XevOutput.Contains("(keysym 0x61, a)"));
+            session.SendKeyboardInput(VirtualKeyCode.RETURN, true);
+            session.SendKeyboardInput(VirtualKeyCode.RETURN, false);
+            WaitFor(() => server.XevOutput.Contains("ButtonPress") && server.XevOutput.Contains("(keysym 0x61, a)")
+                && server.XevOutput.Contains("Return"));
             // Crossing between the image window and xev changes the server's pointer.
             WaitFor(() =>
             {
