@@ -106,7 +106,10 @@ namespace Daldevel.Tests
         [Fact]
         public void Connect_ShowsTheServersScreen_TakesInput_AndDisconnects()
         {
+            // As FreeRDPSandboxed runs it: the frame goes to shared memory named by the container ID.
             var session = NewSession(server.Port);
+            session.IPCContainer = true;
+            session.IPCContainderID = "rdp-test-" + Environment.ProcessId;
             int regions = 0, cursors = 0;
             var disconnected = new ManualResetEventSlim();
             session.OnRegionUpdated = (x, y, w, h) => Interlocked.Increment(ref regions);
@@ -119,8 +122,9 @@ namespace Daldevel.Tests
             Assert.Equal((640, 480), (session.Width, session.Height));
             Assert.Equal(640 * 480 * 4, session.MemoryBuffer.Size);
 
+            var shared = SharedMemoryBuffer.NewInstanceRead(session.IPCContainderID, session.MemoryBuffer.Size);
             session.StartUpdateProcess();
-            WaitFor(() => regions > 0 && Pixel(session, 20, 20) == 0x3366cc);
+            WaitFor(() => regions > 0 && Marshal.ReadInt32(shared.Handle, (20 * 640 + 20) * 4) == unchecked((int)0xff3366cc));
 
             // The shadow server has no clipboard, display control or custom channel: nothing may
             // be sent on them, or it drops the connection.
@@ -149,12 +153,7 @@ namespace Daldevel.Tests
             session.Disconnect();
             Assert.True(disconnected.Wait(10000));
             Assert.False(session.IsRunning);
-        }
-
-        private static int Pixel(RDPSession session, int x, int y)
-        {
-            lock (session.MemoryBuffer.Lock)
-                return Marshal.ReadInt32(session.MemoryBuffer.Handle, (y * session.Width + x) * 4) & 0xffffff;
+            shared.Dispose();
         }
 
         [Fact]
