@@ -1,8 +1,12 @@
 namespace Daldevel.RemoteDesktopManager
 {
+    /// <summary>
+    /// How much the log and the messages tell, from least to most.
+    /// </summary>
     public enum DebugLevel
     {
-        Normal,
+        None,
         Warning,
+        Normal
     }
 }

@@ -1,14 +1,20 @@
+using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
+    /// <summary>
+    /// An entry of a data source: a session, a folder, a credential or a data entry, with its parts.
+    /// </summary>
     public class Connection
     {
-        public Guid ID { get; set; }
-        public string IDString { get; set; }
+        public Guid ID { get; set; } = Guid.NewGuid();
+
+        public string IDString => ID.ToString();
+
         public ConnectionType ConnectionType { get; set; }
         public string ConnectionSubType { get; set; }
-        public WebConnection Web { get; set; }
+        public WebConnection Web { get; set; } = new WebConnection();
         public string HostWithPort { get; set; }
         public string WebBrowserUrl { get; set; }
         public string QuickConnectValue { get; set; }
@@ -18,11 +24,12 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string HostDomain { get; set; }
         public string HostUserName { get; set; }
         public string HostPassword { get; set; }
-        public RDPConnection RDP { get; set; }
+        public RDPConnection RDP { get; set; } = new RDPConnection();
         public int HostPort { get; set; }
         public string TabTitle { get; set; }
-        public VPNConnection VPN { get; set; }
-        public ProxyTunnelConnection ProxyTunnel { get; set; }
+        public VPNConnection VPN { get; set; } = new VPNConnection();
+        public ProxyTunnelConnection ProxyTunnel { get; set; } = new ProxyTunnelConnection();
+        [XmlIgnore]
         public object Jetsocat { get; set; }
         public void ClearPasswordHistory()
         {
@@ -30,9 +37,9 @@ namespace Daldevel.RemoteDesktopManager.Business
         }
         public Connection[] Children { get; set; }
         public int SubMode { get; set; }
-        public TerminalConnection Terminal { get; set; }
-        public PuttyConnection Putty { get; set; }
-        public EventsConnection Events { get; set; }
+        public TerminalConnection Terminal { get; set; } = new TerminalConnection();
+        public PuttyConnection Putty { get; set; } = new PuttyConnection();
+        public EventsConnection Events { get; set; } = new EventsConnection();
         public string GroupMain { get; set; }
         public string Group { get; set; }
         public void ResetGroupMain(string groupMain)
@@ -42,6 +49,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string ParentGroupName { get; set; }
         public bool IsSubConnection { get; set; }
         public string ParentID { get; set; }
+        [XmlIgnore]
         public object Tag { get; set; }
         public OfflineAction OfflineAction { get; set; }
         public string[] Groups { get; set; }
@@ -63,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             throw new NotImplementedException();
         }
-        public GroupDetailsConnection GroupDetails { get; set; }
+        public GroupDetailsConnection GroupDetails { get; set; } = new GroupDetailsConnection();
         public Connection Clone(bool a)
         {
             throw new NotImplementedException();

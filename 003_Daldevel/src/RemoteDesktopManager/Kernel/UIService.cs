@@ -1,40 +1,106 @@
 using System.Security.Cryptography.X509Certificates;
-using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Managers;
 using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Gtk;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
+    /// <summary>
+    /// The program's messages and questions, shown as modal GTK dialogs on the GTK thread.
+    /// </summary>
     public static class UIService
     {
+        /// <summary>
+        /// The main window, set by the start.
+        /// </summary>
+        public static FrmMain FrmMain { get; set; }
+
+        /// <summary>
+        /// Shows an error; always false, so callers can return it as a failed result.
+        /// </summary>
         public static bool ShowErrorMessage(string message, bool x = false)
         {
-            throw new NotImplementedException();
+            Show(MessageType.Error, ButtonsType.Ok, message);
+            return false;
         }
+
+        /// <summary>
+        /// Shows an information message.
+        /// </summary>
+        public static void ShowMessage(string message)
+        {
+            Show(MessageType.Info, ButtonsType.Ok, message);
+        }
+
+        /// <summary>
+        /// Shows a warning.
+        /// </summary>
+        public static void ShowWarningMessage(string message)
+        {
+            Show(MessageType.Warning, ButtonsType.Ok, message);
+        }
+
+        /// <summary>
+        /// Shows a validation message.
+        /// </summary>
+        public static void ShowValidationMessage(string message)
+        {
+            Show(MessageType.Warning, ButtonsType.Ok, message);
+        }
+
+        /// <summary>
+        /// Asks a yes/no question as a warning.
+        /// </summary>
+        public static DialogResult ShowYesNoWarningMessage(string message)
+        {
+            return Show(MessageType.Warning, ButtonsType.YesNo, message);
+        }
+
+        /// <summary>
+        /// Asks an OK/Cancel question as a warning.
+        /// </summary>
+        public static DialogResult ShowOKCancelWarningMessage(string message)
+        {
+            return Show(MessageType.Warning, ButtonsType.OkCancel, message);
+        }
+
         public static bool ShowRetryMessage(string message)
         {
             throw new NotImplementedException();
         }
-        public static void ShowMessage(string message)
-        {
-            throw new NotImplementedException();
-        }
-        public static IFrmMain FrmMain { get; set; }
+
         public static void ShowBatchActionResults(BatchActionResults results)
         {
             throw new NotImplementedException();
         }
-        public static void ShowValidationMessage(string message)
-        {
-            throw new NotImplementedException();
-        }
+
         public static DialogResult ShowCertificatePrompt(X509Certificate2 certificate, X509Chain chain)
         {
             throw new NotImplementedException();
         }
-        public static DialogResult ShowYesNoWarningMessage(string message)
+
+        /// <summary>
+        /// Runs a modal message dialog on the GTK thread and maps its response to a DialogResult;
+        /// closing the dialog gives Cancel (or No for a yes/no question).
+        /// </summary>
+        private static DialogResult Show(MessageType type, ButtonsType buttons, string message)
         {
-            throw new NotImplementedException();
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                using var dialog = new MessageDialog(null, DialogFlags.Modal, type, buttons, false, "{0}", message ?? string.Empty);
+                dialog.Title = type.ToString();
+                var response = (ResponseType)dialog.Run();
+                dialog.Destroy();
+                return response switch
+                {
+                    ResponseType.Ok => DialogResult.OK,
+                    ResponseType.Yes => DialogResult.Yes,
+                    ResponseType.No => DialogResult.No,
+                    _ => buttons == ButtonsType.YesNo ? DialogResult.No : DialogResult.Cancel
+                };
+            }, false, false);
         }
     }
 }

@@ -1,9 +1,13 @@
-using Daldevel.RemoteDesktopManager;
-
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    /// <summary>
+    /// The running application.
+    /// </summary>
     public static class ApplicationManager
     {
-        public static IApplicationDescriptor Descriptor { get; set; }
+        /// <summary>
+        /// The descriptor of the running application, set by the start.
+        /// </summary>
+        public static ApplicationDescriptor Descriptor { get; set; }
     }
 }

@@ -1,5 +1,3 @@
-using Daldevel.NativeSessions;
-using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
@@ -11,47 +9,71 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             throw new NotImplementedException();
         }
+
         public static Connection CreateConnectionDynamicInstance(ConnectionType type, bool x)
         {
             throw new NotImplementedException();
         }
+
         public static string ExtractPassword(Connection connection, CredentialResolveMode mode, bool x)
         {
             throw new NotImplementedException();
         }
+
         public static string ExtractDomain(Connection connection, bool x)
         {
             throw new NotImplementedException();
         }
+
         public static string ExtractUserName(Connection connection, bool x)
         {
             throw new NotImplementedException();
         }
+
         public static Connection[] ChangeConnectionsIDs(Connection[] connections, object x)
         {
             throw new NotImplementedException();
         }
+
         public static Connection CreateVirtualGroupConnection(string group)
         {
             throw new NotImplementedException();
         }
+
         public static Connection CreateGroupConnection(string group)
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// The open data source, set by the start.
+        /// </summary>
         public static BaseConnectionDataSource DataSource { get; set; }
+
+        /// <summary>
+        /// Adds the entry to the data source, or replaces the entry of the same id, and writes the
+        /// data file (once at the end of a batch).
+        /// </summary>
         public static void SaveConnection(BaseConnectionDataSource ds, Connection connection, object x, bool a, bool b)
         {
-            throw new NotImplementedException();
+            ds.Engine.AddOrUpdate(connection);
+            ds.Save();
         }
+
         public static string FormatCopyName(string name, ConnectionType type, string group, ConnectionEngine engine)
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// Removes the entry from the data source and writes the data file.
+        /// </summary>
         public static void DeleteConnection(BaseConnectionDataSource ds, Connection connection)
         {
-            throw new NotImplementedException();
+            if (ds.Engine.Remove(connection))
+            {
+                ds.Save();
+            }
         }
+
         public static void OpenConnection(Connection connection, OpenConnectionMode mode)
         {
             throw new NotImplementedException();

@@ -1,7 +1,13 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    /// <summary>
+    /// Facts about the open data source.
+    /// </summary>
     public static class DataSourceManager
     {
-        public static string DBID { get; set; }
+        /// <summary>
+        /// The id of the open data source.
+        /// </summary>
+        public static string DBID => ConnectionManager.DataSource?.ID;
     }
 }

@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -329,7 +330,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var folderCollide = engine.FindConnectionsInGroup(newGroup, false).Where(x => x.ConnectionType == ConnectionType.Group && x.GroupMain == newGroup).Where(x => groupsToMoveNames.Contains(x.Group)).Any();
             if (folderCollide)
             {
-                if (UIManager.ShowYesNoWarningMessage(MsgResources.AFolderOfTheSameNameAlreadyExistsAreYouSureYouWantToContinue) != DialogResult.Yes)
+                if (UIService.ShowYesNoWarningMessage(MsgResources.AFolderOfTheSameNameAlreadyExistsAreYouSureYouWantToContinue) != DialogResult.Yes)
                     return;
             }
 
@@ -348,7 +349,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             // to groupsToMove.
             if (unmovableFolders.Any())
             {
-                if (UIManager.ShowOKCancelWarningMessage(MsgResources.YouCannotMoveAParentFolderToItsChildFolder) == DialogResult.Cancel)
+                if (UIService.ShowOKCancelWarningMessage(MsgResources.YouCannotMoveAParentFolderToItsChildFolder) == DialogResult.Cancel)
                     return;
             }
 
@@ -737,15 +738,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
             ITreeConnectionSource treeSource;
             if (PrivateConnectionManager.IsCurrent)
             {
-                treeSource = UIManager.FrmMain?.PersonalConnectionSource;
+                treeSource = UIService.FrmMain?.PersonalConnectionSource;
             }
             else if (GlobalConnectionManager.IsCurrent)
             {
-                treeSource = UIManager.FrmMain?.GlobalConnectionSource;
+                treeSource = UIService.FrmMain?.GlobalConnectionSource;
             }
             else
             {
-                treeSource = UIManager.FrmMain?.CurrentAllConnectionTree;
+                treeSource = UIService.FrmMain?.CurrentAllConnectionTree;
             }
 
             IEnumerable<Client.ITreeListNode> selectedNodes = null;

@@ -1,7 +1,15 @@
+using System.Reflection;
+
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    /// <summary>
+    /// Facts about the running program.
+    /// </summary>
     public static class SystemManager
     {
-        public static string AssemblyVersion { get; set; }
+        /// <summary>
+        /// The version of the program's assembly, such as "1.0.0.0".
+        /// </summary>
+        public static string AssemblyVersion => typeof(SystemManager).Assembly.GetName().Version.ToString();
     }
 }

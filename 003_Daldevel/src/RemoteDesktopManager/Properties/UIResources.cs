@@ -1,7 +1,10 @@
 namespace Daldevel.RemoteDesktopManager.Properties
 {
+    /// <summary>
+    /// The texts of the program's menus.
+    /// </summary>
     public static class UIResources
     {
-        public static string mnuAutomaticAutofillWeb { get; set; }
+        public static string mnuAutomaticAutofillWeb => "Automatic autofill (web)";
     }
 }

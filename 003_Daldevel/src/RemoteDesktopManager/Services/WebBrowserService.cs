@@ -199,7 +199,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                         path = TerminalHelper.GetCommandPaths("chromium").FirstOrDefault();
                         if (string.IsNullOrEmpty(path))
                         {
-                            UIManager.ShowErrorMessage(Properties.MsgResources.UnableToFindTheGoogleChromeApplicationMakeSureItSInstalled);
+                            UIService.ShowErrorMessage(Properties.MsgResources.UnableToFindTheGoogleChromeApplicationMakeSureItSInstalled);
                             return null;
                         }
                     }
@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
                     break;
                 case WebBrowserApplication.InternetExplorer:
-                    UIManager.ShowErrorMessage(string.Format(Properties.MsgResources.XIsNotSupportedOnTheXPlatform, WebBrowserApplication.InternetExplorer, ApplicationPlatform.Linux));
+                    UIService.ShowErrorMessage(string.Format(Properties.MsgResources.XIsNotSupportedOnTheXPlatform, WebBrowserApplication.InternetExplorer, ApplicationPlatform.Linux));
                     return null;
                 case WebBrowserApplication.Firefox:
                     // The lowercased app name gives the command name "firefox"; Opera below gives
@@ -241,7 +241,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     path = TerminalHelper.GetCommandPaths(FIREFOX_APP_NAME.ToLower()).FirstOrDefault();
                     if (string.IsNullOrEmpty(path))
                     {
-                        UIManager.ShowErrorMessage(Properties.MsgResources.UnableToFindTheFirefoxApplicationMakeSureItSInstalled);
+                        UIService.ShowErrorMessage(Properties.MsgResources.UnableToFindTheFirefoxApplicationMakeSureItSInstalled);
                         return null;
                     }
 
@@ -256,14 +256,14 @@ namespace Daldevel.RemoteDesktopManager.Services
 
                     break;
                 case WebBrowserApplication.Safari:
-                    UIManager.ShowErrorMessage(string.Format(Properties.MsgResources.XIsNotSupportedOnTheXPlatform, SAFARI_APP_NAME, ApplicationPlatform.Linux));
+                    UIService.ShowErrorMessage(string.Format(Properties.MsgResources.XIsNotSupportedOnTheXPlatform, SAFARI_APP_NAME, ApplicationPlatform.Linux));
                     return null;
                 case WebBrowserApplication.Opera:
                     // Opera gets no profile, private-mode, new-window or proxy switches.
                     path = TerminalHelper.GetCommandPaths(OPERA_APP_NAME.ToLower()).FirstOrDefault();
                     if (string.IsNullOrEmpty(path))
                     {
-                        UIManager.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, OPERA_APP_NAME));
+                        UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, OPERA_APP_NAME));
                         return null;
                     }
                     break;
@@ -271,7 +271,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     path = TerminalHelper.GetCommandPaths("microsoft-edge").FirstOrDefault();
                     if (string.IsNullOrEmpty(path))
                     {
-                        UIManager.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, "microsoft-edge"));
+                        UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, "microsoft-edge"));
                         return null;
                     }
                     if (privateMode)

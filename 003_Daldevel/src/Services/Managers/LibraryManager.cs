@@ -1,3 +1,4 @@
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
@@ -85,7 +86,7 @@ public static class LibraryManager
 
         if (string.IsNullOrEmpty(libFullPath))
         {
-            RunWhenReady(() => UIManager.ShowWarningMessage(string.Format(MsgResources.FileNotFound, libraryName)));
+            RunWhenReady(() => UIService.ShowWarningMessage(string.Format(MsgResources.FileNotFound, libraryName)));
         }
         else
         {
