@@ -15,8 +15,42 @@ namespace Daldevel.RemoteDesktopManager.Business
         public ConnectionType ConnectionType { get; set; }
         public string ConnectionSubType { get; set; }
         public WebConnection Web { get; set; } = new WebConnection();
-        public string HostWithPort { get; set; }
-        public string WebBrowserUrl { get; set; }
+        /// <summary>
+        /// The host name or address; for a web entry, its url.
+        /// </summary>
+        public string Host { get; set; }
+
+        /// <summary>
+        /// The host, followed by ":port" when a port is set. "name:port" sets both; a value with
+        /// more or fewer colons, or with no number after its colon (a url), is the host as it is.
+        /// </summary>
+        [XmlIgnore]
+        public string HostWithPort
+        {
+            get { return HostPort > 0 ? Host + ":" + HostPort : Host; }
+            set
+            {
+                var colon = value?.IndexOf(':') ?? -1;
+                if (colon > 0 && colon == value.LastIndexOf(':') && int.TryParse(value.Substring(colon + 1), out var port))
+                {
+                    Host = value.Substring(0, colon);
+                    HostPort = port;
+                }
+                else
+                {
+                    Host = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The url a web entry opens: its host.
+        /// </summary>
+        public string WebBrowserUrl => Host;
+
+        /// <summary>
+        /// The host typed in the quick connect, which $QUICK_CONNECT$ stands for.
+        /// </summary>
         public string QuickConnectValue { get; set; }
         public string Name { get; set; }
         public string CredentialConnectionID { get; set; }
@@ -25,6 +59,9 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string HostUserName { get; set; }
         public string HostPassword { get; set; }
         public RDPConnection RDP { get; set; } = new RDPConnection();
+        /// <summary>
+        /// The port; 0 or less means the session type's default.
+        /// </summary>
         public int HostPort { get; set; }
         public string TabTitle { get; set; }
         public VPNConnection VPN { get; set; } = new VPNConnection();

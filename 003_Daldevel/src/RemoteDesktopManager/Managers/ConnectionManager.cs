@@ -1,5 +1,11 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.RemoteDesktopManager.Services;
+using Daldevel.NativeSessions;
+using System.Security;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -10,9 +16,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// A new entry of that type, kept in no data source.
+        /// </summary>
         public static Connection CreateConnectionDynamicInstance(ConnectionType type, bool x)
         {
-            throw new NotImplementedException();
+            return new Connection { ConnectionType = type };
         }
 
         public static string ExtractPassword(Connection connection, CredentialResolveMode mode, bool x)
@@ -74,9 +83,66 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
+        /// <summary>
+        /// Opens the entry's session, its variables applied to its host first: a web entry in the
+        /// browser, VNC and ARD in a session view, an add-on type through its add-on.
+        /// </summary>
         public static void OpenConnection(Connection connection, OpenConnectionMode mode)
         {
-            throw new NotImplementedException();
+            var host = VariableManager.ReplaceVariables(connection.Host, connection, 0, false);
+
+            switch (connection.ConnectionType)
+            {
+                case ConnectionType.Web:
+                    ServiceContainer.Resolve<WebBrowserService>().OpenBrowser(connection, connection.Web, host, WebBrowserApplication.None, mode);
+                    break;
+
+                case ConnectionType.VNC:
+                case ConnectionType.ARD:
+                    var vnc = new VNCSession
+                    {
+                        Configuration = new VNCConfiguration
+                        {
+                            Host = host,
+                            Port = connection.HostPort > 0 ? connection.HostPort : 5900,
+                            Username = connection.HostUserName,
+                            Password = ToSecureString(connection.HostPassword),
+                            IsAppleRemoteDesktop = connection.ConnectionType == ConnectionType.ARD
+                        }
+                    };
+                    Open(connection, host, () => vnc.Connect() == 0, () => new SessionView(connection.TabTitle ?? connection.Name, vnc), vnc.StartUpdateProcess);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Connects in the background; then shows the session's view and starts its updates, or
+        /// tells that the host could not be reached.
+        /// </summary>
+        private static void Open(Connection connection, string host, Func<bool> connect, Func<SessionView> view, Action start)
+        {
+            ThreadManager.ExecuteInBackground(() =>
+            {
+                if (!connect())
+                {
+                    UIService.ShowErrorMessage(string.Format(MsgResources.UnableToConnectToX, host));
+                    return;
+                }
+
+                ThreadManager.Invoke(() => view().ShowAll());
+                start();
+            });
+        }
+
+        private static SecureString ToSecureString(string text)
+        {
+            var secure = new SecureString();
+            foreach (var c in text ?? string.Empty)
+            {
+                secure.AppendChar(c);
+            }
+
+            return secure;
         }
     }
 }

@@ -15,6 +15,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
         public static string TheLengthOfTheTextYoureAboutToTypeMightCausePerformanceIssuesDoYouWantToContinue => "The length of the text you're about to type might cause performance issues. Do you want to continue?";
 
+        public static string UnableToConnectToX => "Unable to connect to {0}.";
+
         public static string UnableToExecuteTheMacroCrLfCrLf => "Unable to execute the macro." + Environment.NewLine + Environment.NewLine;
 
         public static string UnableToExecuteTheWebBrowserX => "Unable to execute the web browser {0}.";
