@@ -209,7 +209,8 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
             OnGtkThread(() =>
             {
-                var pixbuf = new Gdk.Pixbuf(pixels, Gdk.Colorspace.Rgb, true, 8, (int)w, (int)h, (int)w * 4);
+                var pixbuf = new Gdk.Pixbuf(Gdk.Colorspace.Rgb, true, 8, (int)w, (int)h);
+                Marshal.Copy(pixels, 0, pixbuf.Pixels, pixels.Length);
                 cursors[id] = (new Gdk.Cursor(Display, pixbuf, (int)hotX, (int)hotY), data);
             });
         }
