@@ -15,20 +15,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             throw new NotImplementedException();
         }
-        /// <summary>
-        /// The plain text of a SecureString; null gives null.
-        /// </summary>
         public static string FromSecureString(SecureString s)
         {
-            return Daldevel.Utils.StringExtensions.FromSecureString(s);
+            throw new NotImplementedException();
         }
-
-        /// <summary>
-        /// Whether the SecureString is null or holds nothing.
-        /// </summary>
         public static bool IsNullOrEmpty(SecureString s)
         {
-            return s == null || s.Length == 0;
+            throw new NotImplementedException();
         }
         public static bool IsGuid(string s)
         {
