@@ -1,0 +1,158 @@
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Services.Managers;
+using Xunit;
+
+namespace Daldevel.Tests
+{
+    public class QuickConnectTests
+    {
+        public QuickConnectTests()
+        {
+            GtkFixture.Start();
+        }
+
+        private static T WaitFor<T>(Func<T> find, string what)
+        {
+            var watch = Stopwatch.StartNew();
+            for (T found; watch.ElapsedMilliseconds < 20000; Thread.Sleep(100))
+            {
+                if (!EqualityComparer<T>.Default.Equals(found = find(), default))
+                {
+                    return found;
+                }
+            }
+
+            throw new TimeoutException(what);
+        }
+
+        private static T OnGtk<T>(Func<T> func) => ThreadManager.InvokeAndReturn(func, false, false);
+
+        private static void OnGtk(Action action) => ThreadManager.Invoke(action);
+
+        /// <summary>
+        /// The view of that title once its window shows the colour at the point.
+        /// </summary>
+        private static SessionView WaitForView(string title, int x, int y, uint rgb)
+        {
+            return WaitFor(() => OnGtk(() =>
+            {
+                var view = Gtk.Window.ListToplevels().OfType<SessionView>().FirstOrDefault(v => v.Title == title && v.Visible);
+                if (view?.Window == null)
+                {
+                    return null;
+                }
+
+                using var pixel = new Gdk.Pixbuf(view.Window, x, y, 1, 1);
+                var bytes = new byte[3];
+                Marshal.Copy(pixel.Pixels, bytes, 0, 3);
+                return (uint)(bytes[0] << 16 | bytes[1] << 8 | bytes[2]) == rgb ? view : null;
+            }), title + " showing " + rgb.ToString("x6"));
+        }
+
+        /// <summary>
+        /// Whether a connection to the loopback port is established, as /proc/net/tcp lists them.
+        /// </summary>
+        private static bool Connected(int port)
+        {
+            return File.ReadLines("/proc/net/tcp").Skip(1).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                .Any(f => f[1].EndsWith(":" + port.ToString("X4")) && f[3] == "01");
+        }
+
+        private static bool Quick(string type, string host, int port = 0, string title = null)
+        {
+            return QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = type, HostName = host, Port = port, TabTitle = title });
+        }
+
+        [Fact]
+        public void Add_KeepsTheHistory()
+        {
+            var options = OptionManager.Options;
+            options.QuickConnect.Clear();
+            options.QuickConnectMaxItem = 1;
+
+            foreach (var host in new[] { "a", " ", null, "b", "c", "a" })
+            {
+                QuickConnectManager.Add(host);
+            }
+
+            Assert.Equal(new[] { "a", "c" }, options.QuickConnect);
+            Assert.Equal(new[] { "a", "c" }, OptionManager.LoadOptions().QuickConnect);
+
+            OptionManager.Options.QuickConnectMaxItem = 0;
+            QuickConnectManager.Add("d");
+            Assert.Equal(new[] { "a", "c" }, OptionManager.Options.QuickConnect);
+            OptionManager.Options.QuickConnectMaxItem = 10;
+        }
+
+        [Fact]
+        public void UnknownTemplate_ShowsTheErrorAndReturnsFalse()
+        {
+            var result = Task.Run(() => Quick("No such template", "host"));
+
+            var dialog = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().OfType<Gtk.MessageDialog>().FirstOrDefault(d => d.Visible)), "the error");
+            Assert.Equal("Unable to find the selected template.", OnGtk(() => dialog.Text));
+            OnGtk(() => dialog.Respond(Gtk.ResponseType.Ok));
+
+            Assert.False(result.Result);
+        }
+
+        [Fact]
+        public void Web_StartsTheBrowserFoundOnPathWithTheUrl()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var script = Path.Combine(dir, "firefox");
+            File.WriteAllText(script, $"#!/bin/sh\necho \"$@\" > {dir}/args\n");
+            File.SetUnixFileMode(script, (UnixFileMode)0b111_000_000);
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.Firefox;
+            try
+            {
+                Assert.True(Quick("WEB", "intranet.test/wiki"));
+
+                Assert.Equal("http://intranet.test/wiki", WaitFor(() => File.Exists(dir + "/args") ? File.ReadAllText(dir + "/args").Trim() : null, "the browser"));
+                Assert.Equal("http://intranet.test/wiki", OptionManager.Options.QuickConnect[0]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.None;
+            }
+        }
+
+        [Fact]
+        public void Vnc_ShowsTheScreen_SendsTheMouseAndKeys_AndClosingDisconnects()
+        {
+            using var server = new VncServerFixture();
+
+            Assert.True(Quick("VNC", "127.0.0.1", server.Port, "vnc view"));
+
+            // The red xmessage at 0,0; xev at 150,0.
+            var view = WaitForView("vnc view", 60, 30, 0xff0000);
+            Process.Start("xdotool", "search --name \"^vnc view$\" mousemove --window %1 170 20 click 1 windowfocus --sync %1 key a").WaitForExit();
+            WaitFor(() => server.Events.Contains("ButtonPress") && server.Events.Contains("(keysym 0x61, a)"), "the click and the key");
+            Assert.True(Connected(server.Port));
+
+            OnGtk(view.Close);
+            WaitFor(() => !Connected(server.Port), "the disconnection");
+        }
+
+        [Fact]
+        public void Template_WithQuickConnectVariable_ConnectsToTheTypedHost()
+        {
+            using var server = new VncServerFixture();
+            var template = new Connection { Name = "VNC here", ConnectionType = ConnectionType.VNC, Host = "$QUICK_CONNECT$", HostPort = server.Port, TabTitle = "from template" };
+            ConnectionManager.SaveConnection(TemplateManager.DataSource, template, null, false, false);
+
+            Assert.True(Quick("VNC here", "127.0.0.1"));
+
+            var view = WaitForView("from template", 60, 30, 0xff0000);
+            OnGtk(view.Close);
+        }
+    }
+}
