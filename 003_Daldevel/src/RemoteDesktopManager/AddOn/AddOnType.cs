@@ -1,7 +1,8 @@
-using Daldevel.RemoteDesktopManager.Business;
-
 namespace RemoteDesktopManager.AddOn
 {
+    /// <summary>
+    /// The kinds of add-on.
+    /// </summary>
     public enum AddOnType
     {
         Session,

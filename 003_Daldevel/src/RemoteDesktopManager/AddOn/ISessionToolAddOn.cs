@@ -1,5 +1,8 @@
 namespace RemoteDesktopManager.AddOn
 {
+    /// <summary>
+    /// An add-on that brings a session tool.
+    /// </summary>
     public interface ISessionToolAddOn : IAddOn
     {
     }

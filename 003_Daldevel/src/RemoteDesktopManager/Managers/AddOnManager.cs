@@ -376,7 +376,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static bool ValidateAddOn(IAddOn addOn, string addOnFileName, AddOnType addOnType)
         {
-            if (addOn == null)
+            if (addOn == null || IsAlreadyRegistered(addOn.AddOnID, addOnType))
             {
                 return false;
             }

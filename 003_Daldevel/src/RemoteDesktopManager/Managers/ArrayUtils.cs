@@ -1,11 +1,21 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    /// <summary>
+    /// Helpers for arrays.
+    /// </summary>
     public static class ArrayUtils
     {
-        public static string[] Empty { get; set; }
+        /// <summary>
+        /// An empty array of strings.
+        /// </summary>
+        public static string[] Empty => Array.Empty<string>();
+
+        /// <summary>
+        /// Whether the array is null or has no item.
+        /// </summary>
         public static bool IsNullOrEmpty<T>(T[] array)
         {
-            throw new NotImplementedException();
+            return array == null || array.Length == 0;
         }
     }
 }

@@ -4,9 +4,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class ImportExportManager
     {
+        private static readonly List<ISessionImportAddOn> importAddOns = new List<ISessionImportAddOn>();
+
+        /// <summary>
+        /// The registered import add-ons.
+        /// </summary>
+        public static ISessionImportAddOn[] ImportAddOns => importAddOns.ToArray();
+
+        /// <summary>
+        /// Registers an import add-on.
+        /// </summary>
         public static void RegisterAddOn(ISessionImportAddOn addOn, bool isAddOn)
         {
-            throw new NotImplementedException();
+            importAddOns.Add(addOn);
         }
         public static ImportResult ImportFromRDMString(string group, string text)
         {

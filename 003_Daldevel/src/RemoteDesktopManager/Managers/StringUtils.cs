@@ -20,9 +20,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// Whether the text is a Guid, with or without braces.
+        /// </summary>
         public static bool IsGuid(string s)
         {
-            throw new NotImplementedException();
+            return Guid.TryParse(s, out _);
         }
     }
 }

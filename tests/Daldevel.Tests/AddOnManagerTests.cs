@@ -1,0 +1,104 @@
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors;
+using Daldevel.RemoteDesktopManager.Managers;
+using RemoteDesktopManager.AddOn;
+using Xunit;
+
+namespace Daldevel.Tests
+{
+    public class AddOnManagerTests
+    {
+        private static readonly Guid Cisco = new Guid(CiscoAnyConnectVPNAddOn.ADDON_ID);
+
+        static AddOnManagerTests()
+        {
+            AddOnManager.Load();
+        }
+
+        private static Connection Entry(ConnectionType type, string subType) => new Connection { ConnectionType = type, ConnectionSubType = subType };
+
+        [Fact]
+        public void LoadRegistersTheIntegratedAddOns()
+        {
+            var text = AddOnManager.GetAddOnInfo(new Guid(TextAddOn.ADDON_ID), AddOnInfo.AddOnType.SessionToolAddOn);
+            Assert.True(text.IsIntegrated);
+            Assert.Equal("Text", AddOnManager.AddOnName(new Guid(TextAddOn.ADDON_ID).ToString()));
+            Assert.Equal("AnyDesk", AddOnManager.AddOnName(AnyDeskAddOnDescriptor.ADDON_ID));
+            Assert.Equal("no guid", AddOnManager.AddOnName("no guid"));
+
+            IVPNAddOn[] vpns = { new CiscoAnyConnectVPNAddOn(), new TheGreenBowVPNAddOn(), new NoMachineAddOn(), new OpenVPNAddOn(), new SonicWallNetExtenderAddOn(), new SophosVPNAddOn(), new ViscosityAddOn() };
+            foreach (var vpn in vpns)
+            {
+                Assert.Equal(vpn.Name, AddOnManager.GetAddOnInfo(vpn.AddOnID, AddOnInfo.AddOnType.VpnAddOn).Name);
+                Assert.Equal(vpn.Name, AddOnManager.AddOnName(vpn.AddOnID.ToString("B").ToUpper()));
+            }
+            Assert.Null(AddOnManager.GetAddOnInfo(Cisco, AddOnInfo.AddOnType.SessionToolAddOn));
+        }
+
+        [Fact]
+        public void MissingAddOnsAreTheUnknownSubTypes()
+        {
+            var unknown = Guid.NewGuid().ToString();
+            Assert.Equal(new[] { unknown }, AddOnManager.GetMissingAddOnID(Entry(ConnectionType.AddOn, unknown)));
+            Assert.Empty(AddOnManager.GetMissingAddOnID(Entry(ConnectionType.AddOn, "no guid")));
+            Assert.Empty(AddOnManager.GetMissingAddOnID(Entry(ConnectionType.Text, TextAddOn.ADDON_ID)));
+
+            var missing = AddOnManager.GetMissingAddOns(new[]
+            {
+                Entry(ConnectionType.AddOn, Cisco.ToString().ToUpper()),
+                Entry(ConnectionType.AddOn, Cisco.ToString()),
+                Entry(ConnectionType.AddOn, unknown),
+            });
+            Assert.Equal(new[] { Cisco.ToString().ToUpper() }, missing);
+
+            Assert.True(AddOnManager.IsMissingAddOn(Entry(ConnectionType.AddOn, unknown)));
+            Assert.False(AddOnManager.IsMissingAddOn(Entry(ConnectionType.AddOn, AnyDeskAddOnDescriptor.ADDON_ID)));
+            Assert.False(AddOnManager.IsMissingAddOn(Entry(ConnectionType.Web, null)));
+        }
+
+        [Fact]
+        public void OptionalAddOnInstalledFromTheListOrTheOptions()
+        {
+            Assert.True(AddOnManager.IsOptionalAddOnInstalled(Cisco, new[] { "x", Cisco.ToString() }));
+            Assert.False(AddOnManager.IsOptionalAddOnInstalled(Cisco, new string[0]));
+
+            var descriptor = VPNManager.Descriptors.OfType<AddOnVPNTypeDescriptor>().Single(d => d.AddOnID == Cisco);
+            OptionManager.Options ??= new Options();
+            OptionManager.Options.InstalledAddOns = new[] { Cisco.ToString() };
+            Assert.True(AddOnManager.IsOptionalAddOnInstalled(descriptor));
+            OptionManager.Options.InstalledAddOns = new string[0];
+            Assert.False(AddOnManager.IsOptionalAddOnInstalled(descriptor));
+            Assert.True(AddOnManager.IsOptionalAddOnInstalled(new VPNTypeDescriptor()));
+        }
+
+        [Fact]
+        public void SupportedApplicationByTag()
+        {
+            ApplicationManager.Descriptor ??= new RemoteDesktopManagerDescriptor();
+            var tag = ApplicationManager.Descriptor.ApplicationTag;
+            Assert.True(AddOnManager.IsSupportedApplication(""));
+            Assert.True(AddOnManager.IsSupportedApplication("Other, " + tag.ToLower() + " ,More"));
+            Assert.False(AddOnManager.IsSupportedApplication("Other,More"));
+        }
+
+        [Fact]
+        public void DecryptReversesEncryptOnlyWithTheSameAddOnID()
+        {
+            var id = AnyDeskAddOnDescriptor.ADDON_ID;
+            var encrypted = AddOnManager.Encrypt("secret", id);
+            Assert.NotEqual("secret", encrypted);
+            Assert.Equal("secret", AddOnManager.Decrypt(encrypted, id));
+            Assert.NotEqual("secret", AddOnManager.Decrypt(encrypted, TextAddOn.ADDON_ID));
+            Assert.Equal("secret", AddOnServices.Services.Decrypt(AddOnServices.Services.Encrypt("secret", id), id));
+        }
+
+        [Fact]
+        public void TextAddOnEntriesAreTextEntriesWithItsID()
+        {
+            Assert.True(TextAddOn.IsAddOn(Entry(ConnectionType.Text, new Guid(TextAddOn.ADDON_ID).ToString().ToUpper())));
+            Assert.False(TextAddOn.IsAddOn(Entry(ConnectionType.Web, new Guid(TextAddOn.ADDON_ID).ToString())));
+            Assert.False(TextAddOn.IsAddOn(null));
+        }
+    }
+}
