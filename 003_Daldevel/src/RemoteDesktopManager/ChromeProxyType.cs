@@ -1,5 +1,8 @@
 namespace Daldevel.RemoteDesktopManager
 {
+    /// <summary>
+    /// The proxy a Chromium-based browser uses for a web entry.
+    /// </summary>
     public enum ChromeProxyType
     {
         HttpProxy,

@@ -1,5 +1,8 @@
 namespace Daldevel.RemoteDesktopManager
 {
+    /// <summary>
+    /// The state of a browser extension.
+    /// </summary>
     public enum ExtensionStatus
     {
         NotInstall,

@@ -1,5 +1,8 @@
 namespace Daldevel.RemoteDesktopManager
 {
+    /// <summary>
+    /// The kind of proxy a proxy tunnel offers.
+    /// </summary>
     public enum ProxyTunnelType
     {
         HTTP,

@@ -1,10 +1,16 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
-    public class BusinessSessionRecordingParameters
+    /// <summary>
+    /// The session recording parameters of the program.
+    /// </summary>
+    public class BusinessSessionRecordingParameters : IBusinessSessionRecordingParameters
     {
+        /// <summary>
+        /// The parameters in force.
+        /// </summary>
         public static BusinessSessionRecordingParameters Get()
         {
-            throw new NotImplementedException();
+            return new BusinessSessionRecordingParameters();
         }
     }
 }

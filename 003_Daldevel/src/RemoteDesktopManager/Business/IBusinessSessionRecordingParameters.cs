@@ -1,5 +1,8 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
+    /// <summary>
+    /// The session recording parameters of the program.
+    /// </summary>
     public interface IBusinessSessionRecordingParameters
     {
     }

@@ -1,10 +1,13 @@
-using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Services;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+    /// <summary>
+    /// The VPN settings of an entry.
+    /// </summary>
     public class VPNConnection
     {
+        /// <summary>
+        /// The application that opens the VPN.
+        /// </summary>
         public VPNApplication Application { get; set; }
     }
 }

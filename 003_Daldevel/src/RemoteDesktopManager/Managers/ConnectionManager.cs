@@ -7,9 +7,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class ConnectionManager
     {
+        /// <summary>
+        /// The entry made ready to be read before it opens; the entries here need nothing more,
+        /// so it is the entry itself.
+        /// </summary>
         public static Connection Prepare(Connection connection, bool a, bool b, bool c, bool d, bool e, bool f, CredentialResolveMode mode, object g, object h, object i, bool j)
         {
-            throw new NotImplementedException();
+            return connection;
         }
         public static Connection CreateConnectionDynamicInstance(ConnectionType type, bool x)
         {

@@ -65,7 +65,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 LogManager.LogError(ex);
                 return url;
             }
-            var result = $"{uri.Scheme}://{userName}:{password}@{uri.Host}";
+            var result = $"{uri.Scheme}://{userName}:{password}@{uri.Authority}{uri.PathAndQuery}{uri.Fragment}";
             return result;
         }
 
