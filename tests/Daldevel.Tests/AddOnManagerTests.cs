@@ -27,7 +27,8 @@ namespace Daldevel.Tests
             Assert.Equal("AnyDesk", AddOnManager.AddOnName(AnyDeskAddOnDescriptor.ADDON_ID));
             Assert.Equal("no guid", AddOnManager.AddOnName("no guid"));
 
-            IVPNAddOn[] vpns = { new CiscoAnyConnectVPNAddOn(), new TheGreenBowVPNAddOn(), new NoMachineAddOn(), new OpenVPNAddOn(), new SonicWallNetExtenderAddOn(), new SophosVPNAddOn(), new ViscosityAddOn() };
+            var vpns = VPNManager.Descriptors.OfType<AddOnVPNTypeDescriptor>().ToArray();
+            Assert.Equal(7, vpns.Select(d => d.AddOnID).Distinct().Count());
             foreach (var vpn in vpns)
             {
                 Assert.Equal(vpn.Name, AddOnManager.GetAddOnInfo(vpn.AddOnID, AddOnInfo.AddOnType.VpnAddOn).Name);
