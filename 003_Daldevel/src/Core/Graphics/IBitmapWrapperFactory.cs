@@ -1,5 +1,8 @@
 namespace Core.Graphics
 {
+    /// <summary>
+    /// Makes the platform's bitmaps.
+    /// </summary>
     public interface IBitmapWrapperFactory
     {
     }

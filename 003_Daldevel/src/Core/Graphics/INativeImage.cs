@@ -1,5 +1,8 @@
 namespace Core.Graphics
 {
+    /// <summary>
+    /// An image held in the platform's own form.
+    /// </summary>
     public interface INativeImage
     {
     }
