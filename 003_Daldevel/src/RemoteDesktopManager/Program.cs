@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager
             Initialize();
 
             UIService.FrmMain = new FrmMain();
-            UIService.FrmMain.Show();
+            UIService.FrmMain.ShowAll();
 
             Gtk.Application.Run();
         }

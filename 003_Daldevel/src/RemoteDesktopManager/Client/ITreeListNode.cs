@@ -1,9 +1,13 @@
-using Daldevel.Rpc.Rpc;
-
 namespace Daldevel.RemoteDesktopManager.Client
 {
+    /// <summary>
+    /// A node of a connection tree.
+    /// </summary>
     public interface ITreeListNode
     {
+        /// <summary>
+        /// The node above this one; null for the root.
+        /// </summary>
         ITreeListNode ParentNode { get; }
     }
 }
