@@ -148,14 +148,10 @@ namespace Daldevel.Rpc.Rpc
 
         private void Send(Message message)
         {
-            if (writer == null)
+            var link = writer ?? throw new IOException("Not connected");
+            lock (link)
             {
-                throw new IOException("Not connected");
-            }
-
-            lock (writer)
-            {
-                writer.WriteLine(JsonSerializer.Serialize(message));
+                link.WriteLine(JsonSerializer.Serialize(message));
             }
         }
 
@@ -185,6 +181,7 @@ namespace Daldevel.Rpc.Rpc
             {
             }
 
+            writer = null;
             tcpClient.Close();
             foreach (var answer in pending.Values)
             {

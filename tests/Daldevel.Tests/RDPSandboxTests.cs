@@ -1,0 +1,91 @@
+using System.Diagnostics;
+using Daldevel.NativeSessions;
+using Daldevel.Rpc.Rpc;
+using Xunit;
+
+namespace Daldevel.Tests;
+
+public class RDPSandboxTests
+{
+    public interface IProbe
+    {
+        int Echo(int value);
+        string Echo(string value);
+        void Swap(ref string a, ref string b);
+        bool Back(string username);
+        void Fail();
+        void Drop();
+    }
+
+    private class Probe : IProbe
+    {
+        public Client Link;
+        public int Echo(int value) => value * 2;
+        public string Echo(string value) => value + "!";
+        public void Swap(ref string a, ref string b) => (a, b) = (b, a);
+        public void Fail() => throw new ArgumentException("bad probe");
+        public void Drop() => Link.Close();
+
+        // Calls the other side while that side waits for this call.
+        public bool Back(string username)
+        {
+            string password = null, domain = "d";
+            IRDPServerProxy server = Link.InstanciateProxy<RDPServerProxyImplementation>();
+            return server.OnAuthentication(ref username, ref password, ref domain) && password == "pw:" + username && domain == "d";
+        }
+    }
+
+    private static (Client main, Probe probe) Link(RDPSandbox handler)
+    {
+        using var server = new TcpServer();
+        var probe = new Probe { Link = new Client(new TcpClientSettings("127.0.0.1", server.Port)) };
+        probe.Link.RegisterCallee(probe);
+        var main = server.Accept(TimeSpan.FromSeconds(10));
+        main.RegisterCallee(handler);
+        return (main, probe);
+    }
+
+    [Fact]
+    public void CallsOverloadsRefArgumentsNestedCallsAndErrorsRoundTrip()
+    {
+        var sandbox = new RDPSandbox();
+        sandbox.OnAuthentication = (ref string u, ref string p, ref string d) =>
+        {
+            p = "pw:" + u;
+            return true;
+        };
+        var (main, _) = Link(sandbox);
+        var probe = main.InstanciateProxy<IProbe>();
+
+        Assert.Equal(8, probe.Echo(4));
+        Assert.Equal("2024-01-01T00:00:00!", probe.Echo("2024-01-01T00:00:00"));
+        string a = "x", b = "y\nz";
+        probe.Swap(ref a, ref b);
+        Assert.Equal(("y\nz", "x"), (a, b));
+        Assert.True(probe.Back("ann"));
+        Assert.Equal("bad probe", Assert.Throws<InvalidOperationException>(() => probe.Fail()).Message);
+        sandbox.OnAuthentication = null;
+        Assert.False(probe.Back("ann"));
+    }
+
+    [Fact]
+    public void PeerLossFailsTheWaitingCallAndRaisesOnDisconnection()
+    {
+        var (main, _) = Link(new RDPSandbox());
+        var lost = new ManualResetEventSlim();
+        main.OnDisconnection += _ => lost.Set();
+        var probe = main.InstanciateProxy<IProbe>();
+
+        Assert.ThrowsAny<IOException>(() => probe.Drop());
+        Assert.True(lost.Wait(5000));
+        Assert.ThrowsAny<IOException>(() => probe.Echo(1));
+    }
+
+    [Fact]
+    public void HelperWithOneArgumentExitsAtOnce()
+    {
+        using var helper = Process.Start(Path.Combine(AppContext.BaseDirectory, "FreeRDPSandboxed"), "1");
+        Assert.True(helper.WaitForExit(10000));
+        Assert.Equal(0, helper.ExitCode);
+    }
+}
