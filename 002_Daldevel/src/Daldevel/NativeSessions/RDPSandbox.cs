@@ -96,10 +96,7 @@ public class RDPSandbox : IProxyCallbackHandler
         RDPConnectionResult result = Session.Connect ();
         if (result.Succesful)
         {
-            if (MemoryBuffer == null)
-            {
-                Map (Session.Width, Session.Height);
-            }
+            Map (Session.Width, Session.Height);
 
             Session.StartUpdateProcess ();
         }
