@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 using Daldevel.NativeSessions;
 using Daldevel.Rpc.Rpc;
 using Xunit;
@@ -79,6 +80,37 @@ public class RDPSandboxTests
         Assert.ThrowsAny<IOException>(() => probe.Drop());
         Assert.True(lost.Wait(5000));
         Assert.ThrowsAny<IOException>(() => probe.Echo(1));
+    }
+
+    [Fact]
+    public void SizeChangesMapTheScreenAgainAndCursorsAreCopiedFromTheirMemory()
+    {
+        var sandbox = new RDPSandbox();
+        IRDPServerProxy server = Link(sandbox).probe.Link.InstanciateProxy<RDPServerProxyImplementation>();
+        (int, int) size = default;
+        sandbox.DesktopSizeChanged = (w, h) => size = (w, h);
+        foreach (var (w, h, pixel) in new[] { (8, 4, 0x123456), (4, 2, 0x654321) })
+        {
+            var screen = SharedMemoryBuffer.NewInstanceCreate(sandbox.ContainerID, w * h * 4);
+            Marshal.WriteInt32(screen.Handle, (w * h - 1) * 4, pixel);
+            server.OnDesktopSizeChanged(w, h);
+            screen.Dispose();
+            Assert.Equal((w, h), size);
+            Assert.Equal(pixel, Marshal.ReadInt32(sandbox.MemoryBuffer.Handle, (w * h - 1) * 4));
+        }
+
+        long id = Random.Shared.NextInt64(1L << 40, 1L << 50);
+        var pixels = SharedMemoryBuffer.NewInstanceCreate(id.ToString(), 2 * 3 * 4);
+        Marshal.WriteByte(pixels.Handle, 23, 0xff);
+        RDPSandbox.Cursor shown = null;
+        sandbox.CursorChanged = c => shown = c;
+        server.OnNewCursor(id, 77, 0, 0, 2, 3, 1, 2);
+        pixels.Dispose();
+        server.OnSetCursor(id);
+        Assert.Equal((2, 3, 1, 2, 0xff), (shown.Width, shown.Height, shown.HotX, shown.HotY, shown.Pixels[23]));
+        Assert.Equal(77, server.OnFreeCursor(id));
+        server.OnSetCursor(id);
+        Assert.Null(shown);
     }
 
     [Fact]
