@@ -14,6 +14,7 @@ namespace Daldevel.NativeSessions;
 public class RDPSandbox : IProxyCallbackHandler
 {
     private readonly Dictionary<long, Cursor> cursors = new ();
+    private readonly ManualResetEventSlim ended = new ();
     private Client client;
     private bool linked;
 
@@ -105,15 +106,16 @@ public class RDPSandbox : IProxyCallbackHandler
     }
 
     /// <summary>
-    /// Ends the session and closes the link, which ends the helper.
+    /// Ends the session, waits for it to end, and closes the link, which ends the helper.
     /// </summary>
     public void Disconnect ()
     {
         try
         {
-            if (linked)
+            if (linked && Session.IsRunning)
             {
                 Session.Disconnect ();
+                ended.Wait (TimeSpan.FromSeconds (10));
             }
         }
         finally
@@ -152,6 +154,7 @@ public class RDPSandbox : IProxyCallbackHandler
                 ErrorCodeReceived?.Invoke ((int)parameters[0]);
                 break;
             case nameof (IRDPServerProxy.OnDisconnectionCompleted):
+                ended.Set ();
                 Disconnected?.Invoke ();
                 break;
             case nameof (IRDPServerProxy.OnNewCursor):
