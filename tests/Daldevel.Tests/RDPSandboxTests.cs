@@ -6,8 +6,15 @@ using Xunit;
 
 namespace Daldevel.Tests;
 
-public class RDPSandboxTests
+public class RDPSandboxTests : IClassFixture<ShadowServerFixture>
 {
+    private readonly ShadowServerFixture shadow;
+
+    public RDPSandboxTests(ShadowServerFixture shadow)
+    {
+        this.shadow = shadow;
+    }
+
     public interface IProbe
     {
         int Echo(int value);
@@ -111,6 +118,59 @@ public class RDPSandboxTests
         Assert.Equal(77, server.OnFreeCursor(id));
         server.OnSetCursor(id);
         Assert.Null(shown);
+    }
+
+    private static void WaitFor(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++)
+        {
+            Thread.Sleep(100);
+        }
+
+        Assert.True(condition());
+    }
+
+    [Fact]
+    public void SessionRunsInTheHelperAndItsScreenIsReadFromSharedMemory()
+    {
+        var sandbox = new RDPSandbox();
+        int asked = 0, regions = 0;
+        RDPSandbox.Cursor cursor = null;
+        var gone = new ManualResetEventSlim();
+        sandbox.OnAuthentication = (ref string u, ref string p, ref string d) =>
+        {
+            asked++;
+            p = ShadowServerFixture.Secret;
+            return true;
+        };
+        sandbox.OnVerifyRDPX509Certificate = (data, host, port, flags) => true;
+        sandbox.RegionUpdated = (x, y, w, h) => Interlocked.Increment(ref regions);
+        sandbox.CursorChanged = c => cursor ??= c;
+        sandbox.Disconnected = gone.Set;
+
+        var result = sandbox.Connect(new RDPConfiguration { Host = "127.0.0.1", Port = shadow.Port, Username = ShadowServerFixture.User, UseNLA = true, UseTLS = true, ScreenColor = 32 });
+
+        // The password came back from this side through the ref arguments.
+        Assert.True(result.Succesful, "error " + result.ErrorCode);
+        Assert.Equal(1, asked);
+        WaitFor(() => regions > 0 && Marshal.ReadInt32(sandbox.MemoryBuffer.Handle, (20 * 640 + 20) * 4) == unchecked((int)0xff3366cc));
+
+        sandbox.Session.SendMouseInput(RDPConstants.PTRFLAGS_MOVE, 150, 150);
+        sandbox.Session.SendKeyboardInput(38u, true);
+        sandbox.Session.SendKeyboardInput(38u, false);
+        WaitFor(() => shadow.XevOutput.Contains("(keysym 0x61, a)"));
+        WaitFor(() =>
+        {
+            sandbox.Session.SendMouseInput(RDPConstants.PTRFLAGS_MOVE, 400, 400);
+            sandbox.Session.SendMouseInput(RDPConstants.PTRFLAGS_MOVE, 150, 150);
+            return cursor != null;
+        });
+        Assert.Equal(cursor.Width * cursor.Height * 4, cursor.Pixels.Length);
+        Assert.Contains(cursor.Pixels, b => b != 0);
+
+        sandbox.Disconnect();
+        Assert.True(gone.Wait(10000));
+        Assert.True(sandbox.Process.WaitForExit(10000));
     }
 
     [Fact]

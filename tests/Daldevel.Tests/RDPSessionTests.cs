@@ -32,7 +32,7 @@ namespace Daldevel.Tests
             Start("xdotool", "search --sync --onlyvisible --name Event", display).WaitForExit();
             File.WriteAllText(Path.Combine(dir, "sam"), Start("winpr-hash", $"-u {User} -p {Secret} -f sam", null, true).StandardOutput.ReadToEnd());
             Port = FreePort();
-            Start("freerdp-shadow-cli", $"/port:{Port} /bind-address:127.0.0.1 -auth /sam-file:{dir}/sam", display);
+            Start("freerdp-shadow-cli", $"/port:{Port} /bind-address:127.0.0.1 -auth /sec:nla /sam-file:{dir}/sam", display);
 
             for (int i = 0; i < 100 && !Listening(); i++)
                 Thread.Sleep(100);
