@@ -9,6 +9,7 @@
  */
 #include <stdio.h>
 #include <string.h>
+#include <unistd.h>
 #include <freerdp/freerdp.h>
 #include <freerdp/client.h>
 #include <freerdp/client/cmdline.h>
@@ -122,7 +123,8 @@ static BOOL pointer_new(rdpContext* context, rdpPointer* pointer)
 		p->data = NULL;
 		return FALSE;
 	}
-	p->id = ++c->lastCursorId;
+	/* The id names the cursor's shared memory, so the process id keeps it unique across helpers. */
+	p->id = ((INT64)getpid() << 32) | ++c->lastCursorId;
 	if (c->newCursor)
 		c->newCursor(context, p->id, p->data, 0, 0, pointer->width, pointer->height, pointer->xPos,
 		             pointer->yPos);
@@ -308,7 +310,8 @@ static int verify_x509_certificate(freerdp* instance, const BYTE* data, size_t l
 	char* pem = strndup((const char*)data, length);
 	int rc = c->verifyCertificate ? c->verifyCertificate(instance->context, pem, hostname, port, flags) : 0;
 	free(pem);
-	return rc;
+	/* 2 accepts for this connection only, so the session is asked again next time. */
+	return rc ? 2 : 0;
 }
 
 static BOOL pre_connect(freerdp* instance)
