@@ -14,6 +14,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static Options Options
         {
             get { return options ??= LoadOptions(); }
+            set { options = value; }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static string SaveObjectToString(object obj)
         {
-            using var writer = new StringWriter();
+            using var writer = new Utf8StringWriter();
             new XmlSerializer(obj.GetType()).Serialize(writer, obj);
             return writer.ToString();
         }
@@ -41,6 +41,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static object LoadObjectFromFile(string fileName, Type type)
         {
             return LoadObjectFromString(File.ReadAllText(fileName), type);
+        }
+
+        /// <summary>
+        /// Declares UTF-8, the encoding the files are written in.
+        /// </summary>
+        private sealed class Utf8StringWriter : StringWriter
+        {
+            public override System.Text.Encoding Encoding => System.Text.Encoding.UTF8;
         }
     }
 }
