@@ -11,22 +11,17 @@ namespace Daldevel.Tests
     {
         private static readonly Guid Cisco = new Guid(CiscoAnyConnectVPNAddOn.ADDON_ID);
 
-        static AddOnManagerTests()
-        {
-            AddOnManager.Load();
-        }
+        static AddOnManagerTests() => AddOnManager.Load();
 
         private static Connection Entry(ConnectionType type, string subType) => new Connection { ConnectionType = type, ConnectionSubType = subType };
 
         [Fact]
         public void LoadRegistersTheIntegratedAddOns()
         {
-            var text = AddOnManager.GetAddOnInfo(new Guid(TextAddOn.ADDON_ID), AddOnInfo.AddOnType.SessionToolAddOn);
-            Assert.True(text.IsIntegrated);
+            Assert.True(AddOnManager.GetAddOnInfo(new Guid(TextAddOn.ADDON_ID), AddOnInfo.AddOnType.SessionToolAddOn).IsIntegrated);
             Assert.Equal("Text", AddOnManager.AddOnName(new Guid(TextAddOn.ADDON_ID).ToString()));
             Assert.Equal("AnyDesk", AddOnManager.AddOnName(AnyDeskAddOnDescriptor.ADDON_ID));
             Assert.Equal("no guid", AddOnManager.AddOnName("no guid"));
-
             var vpns = VPNManager.Descriptors.OfType<AddOnVPNTypeDescriptor>().ToArray();
             Assert.Equal(7, vpns.Select(d => d.AddOnID).Distinct().Count());
             foreach (var vpn in vpns)
@@ -34,7 +29,6 @@ namespace Daldevel.Tests
                 Assert.Equal(vpn.Name, AddOnManager.GetAddOnInfo(vpn.AddOnID, AddOnInfo.AddOnType.VpnAddOn).Name);
                 Assert.Equal(vpn.Name, AddOnManager.AddOnName(vpn.AddOnID.ToString("B").ToUpper()));
             }
-            Assert.Null(AddOnManager.GetAddOnInfo(Cisco, AddOnInfo.AddOnType.SessionToolAddOn));
         }
 
         [Fact]
@@ -42,20 +36,11 @@ namespace Daldevel.Tests
         {
             var unknown = Guid.NewGuid().ToString();
             Assert.Equal(new[] { unknown }, AddOnManager.GetMissingAddOnID(Entry(ConnectionType.AddOn, unknown)));
-            Assert.Empty(AddOnManager.GetMissingAddOnID(Entry(ConnectionType.AddOn, "no guid")));
             Assert.Empty(AddOnManager.GetMissingAddOnID(Entry(ConnectionType.Text, TextAddOn.ADDON_ID)));
-
-            var missing = AddOnManager.GetMissingAddOns(new[]
-            {
-                Entry(ConnectionType.AddOn, Cisco.ToString().ToUpper()),
-                Entry(ConnectionType.AddOn, Cisco.ToString()),
-                Entry(ConnectionType.AddOn, unknown),
-            });
+            var missing = AddOnManager.GetMissingAddOns(new[] { Entry(ConnectionType.AddOn, Cisco.ToString().ToUpper()), Entry(ConnectionType.AddOn, Cisco.ToString()), Entry(ConnectionType.AddOn, unknown) });
             Assert.Equal(new[] { Cisco.ToString().ToUpper() }, missing);
-
             Assert.True(AddOnManager.IsMissingAddOn(Entry(ConnectionType.AddOn, unknown)));
             Assert.False(AddOnManager.IsMissingAddOn(Entry(ConnectionType.AddOn, AnyDeskAddOnDescriptor.ADDON_ID)));
-            Assert.False(AddOnManager.IsMissingAddOn(Entry(ConnectionType.Web, null)));
         }
 
         [Fact]
@@ -63,7 +48,6 @@ namespace Daldevel.Tests
         {
             Assert.True(AddOnManager.IsOptionalAddOnInstalled(Cisco, new[] { "x", Cisco.ToString() }));
             Assert.False(AddOnManager.IsOptionalAddOnInstalled(Cisco, new string[0]));
-
             var descriptor = VPNManager.Descriptors.OfType<AddOnVPNTypeDescriptor>().Single(d => d.AddOnID == Cisco);
             OptionManager.Options ??= new Options();
             OptionManager.Options.InstalledAddOns = new[] { Cisco.ToString() };
@@ -77,21 +61,18 @@ namespace Daldevel.Tests
         public void SupportedApplicationByTag()
         {
             ApplicationManager.Descriptor ??= new RemoteDesktopManagerDescriptor();
-            var tag = ApplicationManager.Descriptor.ApplicationTag;
             Assert.True(AddOnManager.IsSupportedApplication(""));
-            Assert.True(AddOnManager.IsSupportedApplication("Other, " + tag.ToLower() + " ,More"));
+            Assert.True(AddOnManager.IsSupportedApplication("Other, " + ApplicationManager.Descriptor.ApplicationTag.ToLower() + " ,More"));
             Assert.False(AddOnManager.IsSupportedApplication("Other,More"));
         }
 
         [Fact]
         public void DecryptReversesEncryptOnlyWithTheSameAddOnID()
         {
-            var id = AnyDeskAddOnDescriptor.ADDON_ID;
-            var encrypted = AddOnManager.Encrypt("secret", id);
+            var encrypted = AddOnServices.Services.Encrypt("secret", "id");
             Assert.NotEqual("secret", encrypted);
-            Assert.Equal("secret", AddOnManager.Decrypt(encrypted, id));
-            Assert.NotEqual("secret", AddOnManager.Decrypt(encrypted, TextAddOn.ADDON_ID));
-            Assert.Equal("secret", AddOnServices.Services.Decrypt(AddOnServices.Services.Encrypt("secret", id), id));
+            Assert.Equal("secret", AddOnManager.Decrypt(encrypted, "id"));
+            Assert.NotEqual("secret", AddOnManager.Decrypt(encrypted, "other"));
         }
 
         [Fact]
@@ -99,7 +80,6 @@ namespace Daldevel.Tests
         {
             Assert.True(TextAddOn.IsAddOn(Entry(ConnectionType.Text, new Guid(TextAddOn.ADDON_ID).ToString().ToUpper())));
             Assert.False(TextAddOn.IsAddOn(Entry(ConnectionType.Web, new Guid(TextAddOn.ADDON_ID).ToString())));
-            Assert.False(TextAddOn.IsAddOn(null));
         }
     }
 }

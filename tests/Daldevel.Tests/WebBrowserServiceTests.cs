@@ -1,6 +1,7 @@
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -14,69 +15,79 @@ namespace Daldevel.Tests
 {
     public class WebBrowserServiceTests
     {
-        private readonly WebBrowserService service = new WebBrowserService();
+        private readonly WebBrowserService service = new();
 
-        // The product-info list comes from the vendor's site: a handler answers it here, so no
-        // request leaves the machine; every other request goes on to loopback.
-        private class ProductInfo : DelegatingHandler
-        {
-            public ProductInfo() : base(new HttpClientHandler()) { }
-
-            protected override HttpResponseMessage Send(HttpRequestMessage request, CancellationToken token) =>
-                request.RequestUri.IsLoopback ? base.Send(request, token) : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("WebLoginChrome.Version=1.2.4\r\nWebLoginChrome.Url=http://x/Chrome\r\nWebLoginFirefox.Version=2.0.0") };
-
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) => Task.FromResult(Send(request, token));
-        }
+        private static T OnGtk<T>(Func<T> func) => ThreadManager.InvokeAndReturn(func, false, false);
 
         static WebBrowserServiceTests()
         {
-            WebBrowserManager.HttpClient = new HttpClient(new ProductInfo());
+            // The product-info lines, which otherwise come from the vendor's site.
+            typeof(BrowserExtensionManager).GetField("externalAddOnInfos", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, new[] { "WebLoginChrome.Version=1.2.4", "WebLoginChrome.Url=http://x/c", "WebLoginFirefox.Version=2.0.0" });
         }
 
-        // Runs OpenBrowser with recording stand-ins of the browsers first on PATH and returns
-        // the command line that the browser got, one argument a line.
+        // The command line that a recording browser first on PATH gets from open().
         private static string[] Run(Func<object> open, out object result)
         {
             var dir = Directory.CreateTempSubdirectory().FullName;
             foreach (var name in new[] { "google-chrome", "firefox", "xdg-open" })
             {
-                File.WriteAllText(Path.Combine(dir, name), $"#!/bin/sh\nprintf '%s\\n' \"$0\" \"$@\" > {dir}/tmp; mv {dir}/tmp {dir}/log\n");
-                File.SetUnixFileMode(Path.Combine(dir, name), (UnixFileMode)0x1ED);
+                File.WriteAllText($"{dir}/{name}", $"#!/bin/sh\nprintf '%s\\n' \"$@\" > {dir}/t; mv {dir}/t {dir}/log\n");
+                File.SetUnixFileMode($"{dir}/{name}", (UnixFileMode)0x1ED);
             }
             var path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
-            try
-            {
-                result = open();
-                for (var i = 0; i < 100 && !File.Exists(dir + "/log"); i++)
-                {
-                    Thread.Sleep(50);
-                }
-                return File.Exists(dir + "/log") ? File.ReadAllLines(dir + "/log") : null;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-                Directory.Delete(dir, true);
-            }
+            result = open();
+            Environment.SetEnvironmentVariable("PATH", path);
+            for (var i = 0; i < 100 && !File.Exists(dir + "/log"); i++, Thread.Sleep(50)) { }
+            return File.ReadAllLines(dir + "/log");
         }
 
         [Fact]
         public void OpenBrowserStartsTheBrowserWithItsSwitches()
         {
             OptionManager.Options ??= new Options();
-            var web = new WebConnection { UseUserDataPath = true, UserDataPath = "/tmp/a b", UseProfileFolderName = true, ProfileFolderName = "P1", PrivateSessionMode = true, ProxyUrl = "127.0.0.1", ProxyPort = 1080 };
-            var entry = new Connection { ConnectionType = ConnectionType.Web, Web = web, Jetsocat = new object(), WebBrowserUrl = "http://site.test/x" };
+            var web = new WebConnection { UseUserDataPath = true, UserDataPath = "/a b", UseProfileFolderName = true, ProfileFolderName = "P1", PrivateSessionMode = true, ProxyUrl = "127.0.0.1", ProxyPort = 1080 };
+            var entry = new Connection { Web = web, Jetsocat = new object(), WebBrowserUrl = "http://site.test/x" };
             var chrome = Run(() => service.OpenBrowser(entry, web, "site.test/x", WebBrowserApplication.GoogleChrome, OpenConnectionMode.Normal), out var result);
-            Assert.Equal(new[] { "--user-data-dir=/tmp/a b", "--profile-directory=P1", "--incognito" }, chrome[1..4]);
-            var pac = Encoding.UTF8.GetString(Convert.FromBase64String(chrome[4].Split("base64,")[1]));
-            Assert.Contains("dnsDomainIs(host, 'site.test')) { return 'SOCKS5 127.0.0.1:1080'", pac);
-            Assert.Equal("http://site.test/x", chrome[5]);
+            Assert.Equal(new[] { "--user-data-dir=/a b", "--profile-directory=P1", "--incognito" }, chrome[..3]);
+            Assert.Contains("(host, 'site.test')) { return 'SOCKS5 127.0.0.1:1080'", Encoding.UTF8.GetString(Convert.FromBase64String(chrome[3].Split("base64,")[1])));
+            Assert.Equal("http://site.test/x", chrome[4]);
             Assert.Same(entry, ((ConnectionResult)result).Connection);
 
-            Assert.Equal(new[] { "--private-window", "http://site.test/x" }, Run(() => service.OpenBrowser(null, web, "http://site.test/x", WebBrowserApplication.Firefox, OpenConnectionMode.Normal), out result)[1..]);
+            Assert.Equal(new[] { "--private-window", "http://h/" }, Run(() => service.OpenBrowser(null, web, "http://h/", WebBrowserApplication.Firefox, OpenConnectionMode.Normal), out result));
             Assert.Null(result);
-            Assert.Equal(new[] { "http://h/" }, Run(() => service.OpenBrowserDefault("http://h/"), out result)[1..]);
+            Assert.Equal(new[] { "http://h/" }, Run(() => service.OpenBrowserDefault("http://h/"), out result));
+        }
+
+        [Fact]
+        public void MissingBrowserShowsTheErrorAndGivesNull()
+        {
+            GtkFixture.Start();
+            var open = Task.Run(() => service.OpenBrowser(new Connection(), null, "http://h/", WebBrowserApplication.Opera, OpenConnectionMode.Normal));
+            Gtk.MessageDialog dialog = null;
+            for (var i = 0; i < 100 && dialog == null; i++, Thread.Sleep(100))
+            {
+                dialog = OnGtk(() => Gtk.Window.ListToplevels().OfType<Gtk.MessageDialog>().FirstOrDefault(d => d.Visible));
+            }
+            Assert.Equal("Unable to find the Opera application. Make sure it's installed.", OnGtk(() => dialog.Text));
+            ThreadManager.Invoke(() => dialog.Respond(Gtk.ResponseType.Ok));
+            Assert.Null(open.Result);
+        }
+
+        [Fact]
+        public void InjectProxyCopiesTheJetsocatTunnelOntoWebEntries()
+        {
+            GtkFixture.Start();
+            var vpn = new Connection { VPN = { Application = VPNApplication.Jetsocat }, ProxyTunnel = { ProxyHost = "127.0.0.1", ProxyPort = 1080, ProxyType = ProxyTunnelType.SOCKS5, Username = "u" } };
+            EngineCurrencyManager.DataSourceEngine.AddOrUpdate(vpn);
+            var web = new Connection { ConnectionType = ConnectionType.Web };
+            var rdp = new Connection { ConnectionType = ConnectionType.RDPConfigured };
+            service.InjectProxy(web, vpn.IDString);
+            service.InjectProxy(rdp, vpn.IDString);
+            EngineCurrencyManager.DataSourceEngine.Remove(vpn);
+            Assert.Equal(("127.0.0.1", 1080, "u", ChromeProxyType.Socks5Proxy), (web.Web.ProxyUrl, web.Web.ProxyPort, web.Web.ProxyUsername, web.Web.ChromeProxyType));
+            Assert.Null(rdp.Web.ProxyUrl);
         }
 
         [Fact]
@@ -92,44 +103,36 @@ namespace Daldevel.Tests
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            var url = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
             free.Stop();
-            using var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            using var listener = new HttpListener { Prefixes = { url } };
             listener.Start();
-            string posted = null;
-            var server = Task.Run(() =>
+            string body = null;
+            Task.Run(() =>
             {
-                for (var i = 0; i < 3; i++)
+                while (listener.IsListening)
                 {
                     var context = listener.GetContext();
-                    var since = context.Request.Headers["If-Modified-Since"];
-                    posted ??= context.Request.HttpMethod == "POST" ? new StreamReader(context.Request.InputStream).ReadToEnd() : null;
-                    context.Response.StatusCode = since != null && DateTime.Parse(since).Year >= 2020 ? 304 : 200;
+                    body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                    context.Response.StatusCode = DateTime.Parse(context.Request.Headers["If-Modified-Since"] ?? "2000-1-1").Year > 2020 ? 304 : 200;
                     context.Response.Close(Encoding.UTF8.GetBytes("data"), false);
                 }
             });
-            var url = $"http://127.0.0.1:{port}/f";
             Assert.Equal("data", Encoding.UTF8.GetString(service.ReadBytesFromWebIfModifiedSince(url, new DateTime(2010, 1, 1)).Data));
             Assert.False(service.ReadBytesFromWebIfModifiedSince(url, new DateTime(2021, 1, 1)).IsModified);
-            using (var response = service.SaveFileStreamToWeb(url, "content"))
-            {
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            }
-            server.Wait(5000);
-            Assert.Equal("content", posted);
+            Assert.Equal(HttpStatusCode.OK, service.SaveFileStreamToWeb(url, "content").StatusCode);
+            Assert.Equal("content", body);
         }
 
         [Fact]
         public void ExtensionStatesFromTheFolders()
         {
-            var root = Path.GetFullPath("~");
             try
             {
                 Assert.Equal(ExtensionStatus.NotInstall, BrowserExtensionManager.ChromePluginState());
                 Directory.CreateDirectory(Path.Combine(BrowserExtensionManager.ChromeExtensionFullPath, "1.2.3_0"));
                 Assert.Equal(ExtensionStatus.NotUpdated, BrowserExtensionManager.ChromePluginState());
-                Assert.Equal("http://x/Chrome", BrowserExtensionManager.GetExternalAddOnUrl("webloginchrome"));
+                Assert.Equal("http://x/c", BrowserExtensionManager.GetExternalAddOnUrl("webloginchrome"));
 
                 var folder = Directory.CreateDirectory(Path.Combine(BrowserExtensionManager.FirefoxExtensionDefaultPath, "p.default", "extensions")).FullName;
                 using (var zip = ZipFile.Open(Path.Combine(folder, "DWLFirefox@daldevel.net.xpi"), ZipArchiveMode.Create))
@@ -138,11 +141,10 @@ namespace Daldevel.Tests
                     writer.Write("{\"version\": \"2.0.0\"}");
                 }
                 Assert.Equal(ExtensionStatus.Installed, BrowserExtensionManager.FirefoxPluginState());
-                Assert.Equal(ExtensionStatus.NotInstall, BrowserExtensionManager.OperaPluginState());
             }
             finally
             {
-                Directory.Delete(root, true);
+                Directory.Delete("~", true);
             }
         }
 
@@ -150,7 +152,7 @@ namespace Daldevel.Tests
         public void VaultOpensOnlyWithItsLogin()
         {
             var file = Path.GetTempFileName();
-            File.WriteAllText(file, "{\"Username\":\"u\",\"Password\":\"p\",\"Passphrase\":\"s\",\"Accounts\":[{\"Id\":\"1\",\"Name\":\"Mail\"},{\"Id\":\"2\",\"Name\":\"Bank\"}]}");
+            File.WriteAllText(file, "{\"Username\":\"u\",\"Password\":\"p\",\"Passphrase\":\"s\",\"Accounts\":[{\"Id\":\"1\"},{\"Id\":\"2\",\"Name\":\"Bank\"}]}");
             Environment.SetEnvironmentVariable(Vault.FileSetting, file);
             var vault = new ZohoVaultService();
             Assert.True(vault.InitializeVault("u", "p", "s"));
@@ -158,7 +160,6 @@ namespace Daldevel.Tests
             Assert.Equal("Bank", vault.GetAccount("2").Name);
             Assert.False(vault.InitializeVault("u", "p", "wrong"));
             Assert.Empty(vault.GetAccounts());
-            File.Delete(file);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The client that the program's web requests share.
         /// </summary>
-        public static HttpClient HttpClient { get; set; } = new HttpClient();
+        public static HttpClient HttpClient { get; } = new HttpClient();
 
         /// <summary>
         /// Whether the web entry opens in a private session; not without an entry.
