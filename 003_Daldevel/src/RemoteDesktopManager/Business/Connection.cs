@@ -46,7 +46,12 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>
         /// The url a web entry opens: its host.
         /// </summary>
-        public string WebBrowserUrl => Host;
+        [XmlIgnore]
+        public string WebBrowserUrl
+        {
+            get { return Host; }
+            set { Host = value; }
+        }
 
         /// <summary>
         /// The host typed in the quick connect, which $QUICK_CONNECT$ stands for.

@@ -5,6 +5,7 @@ using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.NativeSessions;
+using RemoteDesktopManager.AddOn;
 using System.Security;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -115,6 +116,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         }
                     };
                     Open(connection, host, () => vnc.Connect() == 0, () => new SessionView(connection.TabTitle ?? connection.Name, vnc), vnc.StartUpdateProcess);
+                    break;
+
+                case ConnectionType.AddOn:
+                    ((ConnectionTypeManager.Find(connection) as AddOnConnectionTypeDescriptor)?.AddOn as BaseSessionAddOn)?.ConnectExternal(host);
                     break;
             }
         }
