@@ -154,5 +154,48 @@ namespace Daldevel.Tests
             var view = WaitForView("from template", 60, 30, 0xff0000);
             OnGtk(view.Close);
         }
+
+        [Fact]
+        public void Ssh_OpensATerminalSessionToALoopbackSshd()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var port = ShadowServerFixture.FreePort();
+            foreach (var key in new[] { "host", "id" })
+            {
+                Process.Start("ssh-keygen", $"-q -t ed25519 -N \"\" -f {dir}/{key}").WaitForExit();
+            }
+
+            File.WriteAllText(dir + "/sshd", $"Port {port}\nListenAddress 127.0.0.1\nHostKey {dir}/host\nAuthorizedKeysFile {dir}/id.pub\nStrictModes no\nPidFile {dir}/pid\n");
+            // The client with the test's key, first on PATH.
+            File.WriteAllText(dir + "/ssh", $"#!/bin/sh\nexec /usr/bin/ssh -i {dir}/id -o StrictHostKeyChecking=no -o UserKnownHostsFile=/dev/null -o BatchMode=yes \"$@\"\n");
+            File.SetUnixFileMode(dir + "/ssh", (UnixFileMode)0b111_000_000);
+            Directory.CreateDirectory("/run/sshd");
+            using var sshd = Process.Start("/usr/sbin/sshd", $"-D -e -f {dir}/sshd");
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            OptionManager.Options.QuickConnectPrefix = "QC ";
+            try
+            {
+                WaitFor(() => Connected(port) || File.Exists(dir + "/pid"), "sshd");
+                Assert.True(QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = "SSH", HostName = "127.0.0.1", Port = port, UserName = Environment.UserName }));
+
+                var box = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().FirstOrDefault(w => w.Title == "QC 127.0.0.1")?.Child as Gtk.Box), "the terminal");
+                OnGtk(() =>
+                {
+                    var input = (Gtk.Entry)box.Children[1];
+                    input.Text = "echo ok-$((6*7)) from $(hostname)";
+                    input.Activate();
+                });
+                var output = OnGtk(() => (Gtk.TextView)((Gtk.ScrolledWindow)box.Children[0]).Child);
+                WaitFor(() => OnGtk(() => output.Buffer.Text.Contains("ok-42")), "the remote shell's answer");
+                OnGtk(box.Toplevel.Destroy);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                OptionManager.Options.QuickConnectPrefix = string.Empty;
+                sshd.Kill();
+            }
+        }
     }
 }
