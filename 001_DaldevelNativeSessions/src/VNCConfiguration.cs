@@ -3,6 +3,10 @@ using Daldevel.Vnc;
 
 namespace Daldevel.NativeSessions
 {
+    /// <summary>
+    /// What a VNC or ARD session connects to and how: server, credentials, encoding, ARD options,
+    /// input and clipboard rules.
+    /// </summary>
     public class VNCConfiguration
     {
         public string Host { get; set; }

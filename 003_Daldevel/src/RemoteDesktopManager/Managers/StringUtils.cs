@@ -12,13 +12,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// The plain text of a SecureString; null gives null.
+        /// </summary>
         public static string FromSecureString(SecureString s)
         {
-            throw new NotImplementedException();
+            return Daldevel.Utils.StringExtensions.FromSecureString(s);
         }
+
+        /// <summary>
+        /// True when the SecureString is null or holds no character.
+        /// </summary>
         public static bool IsNullOrEmpty(SecureString s)
         {
-            throw new NotImplementedException();
+            return s == null || s.Length == 0;
         }
         public static bool IsGuid(string s)
         {
