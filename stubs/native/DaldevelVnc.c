@@ -210,6 +210,9 @@ int Connect(Context *ctx)
         return -1;
     client->width = client->si.framebufferWidth;
     client->height = client->si.framebufferHeight;
+    client->updateRect.x = client->updateRect.y = 0;
+    client->updateRect.w = client->width;
+    client->updateRect.h = client->height;
     if (!client->MallocFrameBuffer(client) || !SetFormatAndEncodings(client)
         || !SendFramebufferUpdateRequest(client, 0, 0, client->width, client->height, FALSE))
         return -1;
