@@ -85,7 +85,6 @@ namespace Daldevel.Tests
         public VNCSessionTests(VncServerFixture server)
         {
             this.server = server;
-            Daldevel.RemoteDesktopManager.Managers.FileManager.ApplicationDirectory ??= AppContext.BaseDirectory;
         }
 
         private VNCSession Open(int port, Action<VNCSession> beforeConnect = null)
