@@ -41,7 +41,7 @@ namespace Daldevel.Tests
             get { lock (events) return events.ToString(); }
         }
 
-        public Process Start(string file, string args)
+        private Process Start(string file, string args)
         {
             var p = Process.Start(new ProcessStartInfo(file, args) { RedirectStandardOutput = true, RedirectStandardError = true });
             p.BeginErrorReadLine();
@@ -104,9 +104,22 @@ namespace Daldevel.Tests
             }
         }
 
+        /// <summary>
+        /// Has x11vnc serve only the top left of the display, which the client sees as a new size;
+        /// tried again while x11vnc is still starting and does not answer.
+        /// </summary>
         private void Clip(string size)
         {
-            Process.Start("x11vnc", $"-display {server.Display} -R clip:{size}+0+0 -quiet").WaitForExit();
+            for (var tries = 0; tries < 5; tries++)
+            {
+                var x11vnc = Process.Start(new ProcessStartInfo("x11vnc", $"-display {server.Display} -sync -R clip:{size}+0+0") { RedirectStandardError = true, RedirectStandardOutput = true });
+                x11vnc.WaitForExit();
+                if (x11vnc.ExitCode == 0)
+                {
+                    return;
+                }
+                Thread.Sleep(200);
+            }
         }
 
         private static uint Pixel(VNCSession s, int x, int y)
@@ -178,7 +191,7 @@ namespace Daldevel.Tests
             WaitFor(() => received.Contains("from the server"), "the server's cut text");
             session.Configuration.DisableClipboard = true;
             server.CutText("not for the client");
-            Thread.Sleep(1500);
+            Thread.Sleep(2000);
             session.Configuration.DisableClipboard = false;
             server.CutText("again");
             WaitFor(() => received.Contains("again"), "the server's cut text again");
