@@ -27,9 +27,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             return s == null || s.Length == 0;
         }
+        /// <summary>
+        /// Whether the text is a Guid, with or without braces.
+        /// </summary>
         public static bool IsGuid(string s)
         {
-            throw new NotImplementedException();
+            return Guid.TryParse(s, out _);
         }
     }
 }
