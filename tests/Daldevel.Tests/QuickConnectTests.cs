@@ -9,11 +9,33 @@ using Xunit;
 
 namespace Daldevel.Tests
 {
-    public class QuickConnectTests
+    public class QuickConnectTests : IDisposable
     {
+        private readonly string path = Environment.GetEnvironmentVariable("PATH");
+        private readonly string dir = Directory.CreateTempSubdirectory().FullName;
+        private Process sshd;
+
         public QuickConnectTests()
         {
             GtkFixture.Start();
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            sshd?.Kill();
+            OptionManager.Options.QuickConnectPrefix = string.Empty;
+            OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.None;
+        }
+
+        /// <summary>
+        /// A script of the test's own, first on PATH.
+        /// </summary>
+        private void OnPath(string name, string script)
+        {
+            File.WriteAllText(dir + "/" + name, "#!/bin/sh\n" + script + "\n");
+            File.SetUnixFileMode(dir + "/" + name, (UnixFileMode)0b111_000_000);
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
         }
 
         private static T WaitFor<T>(Func<T> find, string what)
@@ -42,7 +64,7 @@ namespace Daldevel.Tests
             return WaitFor(() => OnGtk(() =>
             {
                 var view = Gtk.Window.ListToplevels().OfType<SessionView>().FirstOrDefault(v => v.Title == title && v.Visible);
-                if (view?.Window == null)
+                if (view == null)
                 {
                     return null;
                 }
@@ -104,25 +126,13 @@ namespace Daldevel.Tests
         [Fact]
         public void Web_StartsTheBrowserFoundOnPathWithTheUrl()
         {
-            var dir = Directory.CreateTempSubdirectory().FullName;
-            var script = Path.Combine(dir, "firefox");
-            File.WriteAllText(script, $"#!/bin/sh\necho \"$@\" > {dir}/args\n");
-            File.SetUnixFileMode(script, (UnixFileMode)0b111_000_000);
-            var path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            OnPath("firefox", $"echo \"$@\" > {dir}/args");
             OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.Firefox;
-            try
-            {
-                Assert.True(Quick("WEB", "intranet.test/wiki"));
 
-                Assert.Equal("http://intranet.test/wiki", WaitFor(() => File.Exists(dir + "/args") ? File.ReadAllText(dir + "/args").Trim() : null, "the browser"));
-                Assert.Equal("http://intranet.test/wiki", OptionManager.Options.QuickConnect[0]);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-                OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.None;
-            }
+            Assert.True(Quick("WEB", "intranet.test/wiki"));
+
+            Assert.Equal("http://intranet.test/wiki", WaitFor(() => File.Exists(dir + "/args") ? File.ReadAllText(dir + "/args").Trim() : null, "the browser"));
+            Assert.Equal("http://intranet.test/wiki", OptionManager.Options.QuickConnect[0]);
         }
 
         [Fact]
@@ -158,7 +168,6 @@ namespace Daldevel.Tests
         [Fact]
         public void Ssh_OpensATerminalSessionToALoopbackSshd()
         {
-            var dir = Directory.CreateTempSubdirectory().FullName;
             var port = ShadowServerFixture.FreePort();
             foreach (var key in new[] { "host", "id" })
             {
@@ -166,36 +175,24 @@ namespace Daldevel.Tests
             }
 
             File.WriteAllText(dir + "/sshd", $"Port {port}\nListenAddress 127.0.0.1\nHostKey {dir}/host\nAuthorizedKeysFile {dir}/id.pub\nStrictModes no\nPidFile {dir}/pid\n");
-            // The client with the test's key, first on PATH.
-            File.WriteAllText(dir + "/ssh", $"#!/bin/sh\nexec /usr/bin/ssh -i {dir}/id -o StrictHostKeyChecking=no -o UserKnownHostsFile=/dev/null -o BatchMode=yes \"$@\"\n");
-            File.SetUnixFileMode(dir + "/ssh", (UnixFileMode)0b111_000_000);
             Directory.CreateDirectory("/run/sshd");
-            using var sshd = Process.Start("/usr/sbin/sshd", $"-D -e -f {dir}/sshd");
-            var path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            sshd = Process.Start("/usr/sbin/sshd", $"-D -e -f {dir}/sshd");
+            OnPath("ssh", $"exec /usr/bin/ssh -i {dir}/id -o StrictHostKeyChecking=no -o UserKnownHostsFile=/dev/null -o BatchMode=yes \"$@\"");
             OptionManager.Options.QuickConnectPrefix = "QC ";
-            try
-            {
-                WaitFor(() => Connected(port) || File.Exists(dir + "/pid"), "sshd");
-                Assert.True(QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = "SSH", HostName = "127.0.0.1", Port = port, UserName = Environment.UserName }));
+            WaitFor(() => File.Exists(dir + "/pid"), "sshd");
 
-                var box = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().FirstOrDefault(w => w.Title == "QC 127.0.0.1")?.Child as Gtk.Box), "the terminal");
-                OnGtk(() =>
-                {
-                    var input = (Gtk.Entry)box.Children[1];
-                    input.Text = "echo ok-$((6*7)) from $(hostname)";
-                    input.Activate();
-                });
-                var output = OnGtk(() => (Gtk.TextView)((Gtk.ScrolledWindow)box.Children[0]).Child);
-                WaitFor(() => OnGtk(() => output.Buffer.Text.Contains("ok-42")), "the remote shell's answer");
-                OnGtk(box.Toplevel.Destroy);
-            }
-            finally
+            Assert.True(QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = "SSH", HostName = "127.0.0.1", Port = port, UserName = Environment.UserName }));
+
+            var box = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().FirstOrDefault(w => w.Title == "QC 127.0.0.1")?.Child as Gtk.Box), "the terminal");
+            OnGtk(() =>
             {
-                Environment.SetEnvironmentVariable("PATH", path);
-                OptionManager.Options.QuickConnectPrefix = string.Empty;
-                sshd.Kill();
-            }
+                var input = (Gtk.Entry)box.Children[1];
+                input.Text = "echo ok-$((6*7))";
+                input.Activate();
+            });
+            var output = OnGtk(() => (Gtk.TextView)((Gtk.ScrolledWindow)box.Children[0]).Child);
+            WaitFor(() => OnGtk(() => output.Buffer.Text.Contains("ok-42")), "the remote shell's answer");
+            OnGtk(box.Toplevel.Destroy);
         }
     }
 }
