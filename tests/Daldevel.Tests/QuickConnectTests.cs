@@ -111,16 +111,28 @@ namespace Daldevel.Tests
             OptionManager.Options.QuickConnectMaxItem = 10;
         }
 
+        /// <summary>
+        /// Answers the message dialog shown, and gives its text.
+        /// </summary>
+        private static string Answer()
+        {
+            var dialog = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().OfType<Gtk.MessageDialog>().FirstOrDefault(d => d.Visible)), "the message");
+            return OnGtk(() =>
+            {
+                dialog.Respond(Gtk.ResponseType.Ok);
+                return dialog.Text;
+            });
+        }
+
         [Fact]
-        public void UnknownTemplate_ShowsTheErrorAndReturnsFalse()
+        public void UnknownTemplateOrUnreachableHost_ShowsTheError()
         {
             var result = Task.Run(() => Quick("No such template", "host"));
-
-            var dialog = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().OfType<Gtk.MessageDialog>().FirstOrDefault(d => d.Visible)), "the error");
-            Assert.Equal("Unable to find the selected template.", OnGtk(() => dialog.Text));
-            OnGtk(() => dialog.Respond(Gtk.ResponseType.Ok));
-
+            Assert.Equal("Unable to find the selected template.", Answer());
             Assert.False(result.Result);
+
+            Assert.True(Quick("VNC", "127.0.0.1", ShadowServerFixture.FreePort()));
+            Assert.Equal("Unable to connect to 127.0.0.1.", Answer());
         }
 
         [Fact]
