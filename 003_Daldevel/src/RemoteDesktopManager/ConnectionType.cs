@@ -15,5 +15,6 @@ namespace Daldevel.RemoteDesktopManager
         Group,
         CredentialManager,
         SessionTool,
+        DataEntry,
     }
 }

@@ -1,6 +1,9 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
-    public class BatchActionResults
+    /// <summary>
+    /// The results of one batch action over the selected entries.
+    /// </summary>
+    public class BatchActionResults : List<BatchActionResult>
     {
     }
 }

@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -40,49 +40,127 @@ namespace Daldevel.RemoteDesktopManager.Business
         public TerminalConnection Terminal { get; set; } = new TerminalConnection();
         public PuttyConnection Putty { get; set; } = new PuttyConnection();
         public EventsConnection Events { get; set; } = new EventsConnection();
-        public string GroupMain { get; set; }
+        private string groupMain;
+
+        /// <summary>
+        /// The main folder among the memberships; the first membership when the one set is not
+        /// among them.
+        /// </summary>
+        public string GroupMain
+        {
+            get { return Groups.Contains(groupMain) ? groupMain : Groups.FirstOrDefault(); }
+            set { groupMain = value; }
+        }
+
+        /// <summary>
+        /// The folders the entry belongs to, separated by ';'. A folder entry's own path.
+        /// </summary>
         public string Group { get; set; }
+
+        /// <summary>
+        /// Makes the given folder the main one.
+        /// </summary>
         public void ResetGroupMain(string groupMain)
         {
-            throw new NotImplementedException();
+            this.groupMain = groupMain;
         }
-        public string ParentGroupName { get; set; }
-        public bool IsSubConnection { get; set; }
+
+        /// <summary>
+        /// The folder holding the entry: for a folder entry the path above its own.
+        /// </summary>
+        [XmlIgnore]
+        public string ParentGroupName => ConnectionType == ConnectionType.Group ? GroupConnectionManager.TrimLastGroup(GroupMain).NullToEmpty() : GroupMain.NullToEmpty();
+
+        /// <summary>
+        /// True for an entry held under a parent entry.
+        /// </summary>
+        [XmlIgnore]
+        public bool IsSubConnection => !string.IsNullOrEmpty(ParentID);
+
+        /// <summary>
+        /// The id of the parent entry of a sub-connection.
+        /// </summary>
         public string ParentID { get; set; }
+
         [XmlIgnore]
         public object Tag { get; set; }
+
         public OfflineAction OfflineAction { get; set; }
-        public string[] Groups { get; set; }
+
+        /// <summary>
+        /// The folder memberships of Group, one path each.
+        /// </summary>
+        [XmlIgnore]
+        public string[] Groups => (Group ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries);
+
         public int SortPriority { get; set; }
-        public bool IsGlobal { get; set; }
+
+        /// <summary>
+        /// True for an entry of the global entries' data source.
+        /// </summary>
+        [XmlIgnore]
+        public bool IsGlobal => EngineCurrencyManager.GlobalEngine?.FindConnection(ID) != null;
+
+        /// <summary>
+        /// True for a session: any type but a folder, a credential, a data entry or a session tool.
+        /// The flag the callers pass changes nothing here.
+        /// </summary>
         public bool IsSessionType(bool x)
         {
-            throw new NotImplementedException();
+            return !IsGroupType(x) && !IsDataEntryType(x) && !IsCredentialType(x) && ConnectionType != ConnectionType.SessionTool;
         }
+
+        /// <summary>
+        /// True for a folder entry.
+        /// </summary>
         public bool IsGroupType(bool x)
         {
-            throw new NotImplementedException();
+            return ConnectionType == ConnectionType.Group;
         }
+
+        /// <summary>
+        /// True for a data entry.
+        /// </summary>
         public bool IsDataEntryType(bool x)
         {
-            throw new NotImplementedException();
+            return ConnectionType == ConnectionType.DataEntry;
         }
+
+        /// <summary>
+        /// True for a credential entry.
+        /// </summary>
         public bool IsCredentialType(bool x)
         {
-            throw new NotImplementedException();
+            return ConnectionType == ConnectionType.CredentialManager;
         }
+
         public GroupDetailsConnection GroupDetails { get; set; } = new GroupDetailsConnection();
-        public Connection Clone(bool a)
+        /// <summary>
+        /// A deep copy with the same Tag; a new id unless keepID, and without its Children unless includeChildren.
+        /// </summary>
+        public Connection Clone(bool keepID, bool includeChildren = true)
         {
-            throw new NotImplementedException();
+            var clone = (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(this), typeof(Connection));
+            clone.ResetGroupMain(groupMain);
+            clone.Tag = Tag;
+            if (!keepID)
+            {
+                clone.ID = Guid.NewGuid();
+            }
+            if (!includeChildren)
+            {
+                clone.Children = null;
+            }
+            return clone;
         }
-        public Connection Clone(bool a, bool b)
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>
+        /// The path of each level of a folder path: "A\B\C" gives "A", "A\B", "A\B\C".
+        /// </summary>
         public static string[] SplitGroup(string group)
         {
-            throw new NotImplementedException();
+            string[] names = (group ?? string.Empty).Split('\\', StringSplitOptions.RemoveEmptyEntries);
+            return names.Select((_, i) => string.Join("\\", names, 0, i + 1)).ToArray();
         }
     }
 }

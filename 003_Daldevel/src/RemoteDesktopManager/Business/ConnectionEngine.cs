@@ -1,4 +1,5 @@
 using System.Collections;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -77,24 +78,58 @@ namespace Daldevel.RemoteDesktopManager.Business
             return Guid.TryParse(id, out var guid) ? FindConnection(guid) : null;
         }
 
-        public void SplitGroup(string group, Hashtable a, Hashtable b, List<Connection> list)
+        /// <summary>
+        /// Adds to the list the folder entry, or a virtual one, of each level of the path that is
+        /// not in seen yet; seen takes each level, folders each folder added.
+        /// </summary>
+        public void SplitGroup(string group, Hashtable seen, Hashtable folders, List<Connection> list)
         {
-            throw new NotImplementedException();
+            foreach (string path in Connection.SplitGroup(group))
+            {
+                if (seen.ContainsKey(path))
+                {
+                    continue;
+                }
+                seen.Add(path, path);
+                if (folders.ContainsKey(path))
+                {
+                    continue;
+                }
+                Connection folder = FindConnectionGroup(path, true) ?? ConnectionManager.CreateVirtualGroupConnection(path);
+                folders.Add(path, folder.GroupMain);
+                list.Add(folder);
+            }
         }
 
+        /// <summary>
+        /// The entries in the folder or below it (all for an empty folder), without folder entries
+        /// when excludeGroup, and only those whose name holds the filter when one is given.
+        /// Sub-connections are left out: they are reached through their parent.
+        /// </summary>
         public Connection[] FindConnectionsInGroup(string group, bool excludeGroup, string filter = "")
         {
-            throw new NotImplementedException();
+            group = (group ?? string.Empty).TrimEnd('\\');
+            return Connections.Where(c => !c.IsSubConnection && (group.Length == 0 || c.Groups.Any(g => g == group || g.StartsWith(group + "\\", StringComparison.Ordinal)))
+                                          && !(excludeGroup && c.ConnectionType == ConnectionType.Group)
+                                          && (string.IsNullOrEmpty(filter) || (c.Name ?? string.Empty).Contains(filter, StringComparison.OrdinalIgnoreCase)))
+                              .ToArray();
         }
 
-        public Connection FindConnectionGroup(string group, bool x)
+        /// <summary>
+        /// The folder entry of the path (a trailing backslash aside), or null.
+        /// </summary>
+        public Connection FindConnectionGroup(string group, bool ignoreCase)
         {
-            throw new NotImplementedException();
+            group = (group ?? string.Empty).TrimEnd('\\');
+            return Connections.FirstOrDefault(c => c.ConnectionType == ConnectionType.Group && string.Equals(c.GroupMain?.TrimEnd('\\'), group, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
         }
 
+        /// <summary>
+        /// The sub-connections of the entry; none for null.
+        /// </summary>
         public Connection[] FindSubConnections(Connection connection)
         {
-            throw new NotImplementedException();
+            return connection == null ? [] : Connections.Where(c => c.ParentID == connection.IDString).ToArray();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Gtk;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
@@ -71,9 +72,37 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Lists the results of a batch action, an entry a line with its status and message, in a
+        /// modal dialog closed with OK.
+        /// </summary>
         public static void ShowBatchActionResults(BatchActionResults results)
         {
-            throw new NotImplementedException();
+            ThreadManager.Invoke(() =>
+            {
+                var store = new ListStore(typeof(string), typeof(string), typeof(string));
+                foreach (var result in results ?? new BatchActionResults())
+                {
+                    var connection = new[] { EngineCurrencyManager.DataSourceEngine, PrivateConnectionManager.Engine, EngineCurrencyManager.GlobalEngine }
+                        .Select(e => e?.FindConnection(result.ConnectionId)).FirstOrDefault(c => c != null);
+                    store.AppendValues(connection?.Name ?? result.ConnectionId.ToString(), result.Status.ToString(), result.Message ?? string.Empty);
+                }
+
+                var view = new TreeView(store);
+                string[] titles = { UIResources.Entry, UIResources.Status, UIResources.Message };
+                for (int i = 0; i < titles.Length; i++)
+                {
+                    view.AppendColumn(titles[i], new CellRendererText(), "text", i);
+                }
+
+                using var dialog = new Dialog(UIResources.BatchActionResults, null, DialogFlags.Modal, Stock.Ok, ResponseType.Ok);
+                dialog.DefaultResponse = ResponseType.Ok;
+                dialog.SetDefaultSize(500, 300);
+                dialog.ContentArea.PackStart(new ScrolledWindow { view }, true, true, 0);
+                dialog.ShowAll();
+                dialog.Run();
+                dialog.Destroy();
+            });
         }
 
         public static DialogResult ShowCertificatePrompt(X509Certificate2 certificate, X509Chain chain)

@@ -1,5 +1,4 @@
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -9,9 +8,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// Detaches the sub-connection from its parent; it stays in its folder. Returns the
+        /// detached entry.
+        /// </summary>
         public static Connection[] UnParentConnection(ConnectionEngine engine, Connection connection)
         {
-            throw new NotImplementedException();
+            connection.ParentID = null;
+            return [connection];
         }
         public static string ResolveSensitiveOrPassword(string value, bool isSensitive)
         {

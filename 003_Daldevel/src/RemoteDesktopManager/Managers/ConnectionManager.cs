@@ -1,5 +1,6 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -35,14 +36,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// A folder entry for a path that has none in the data source; it is not saved.
+        /// </summary>
         public static Connection CreateVirtualGroupConnection(string group)
         {
-            throw new NotImplementedException();
+            return CreateGroupConnection(group);
         }
 
+        /// <summary>
+        /// A new folder entry for the path, named after its last level.
+        /// </summary>
         public static Connection CreateGroupConnection(string group)
         {
-            throw new NotImplementedException();
+            return new Connection { ConnectionType = ConnectionType.Group, Group = group, Name = GroupConnectionManager.SplitGroup(group, true).LastOrDefault() };
         }
         /// <summary>
         /// The open data source, set by the start.
@@ -59,9 +66,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
             ds.Save();
         }
 
+        /// <summary>
+        /// The name of a copy of the entry put in the folder: "Copy of X", numbered when the folder
+        /// already has an entry of that type and name.
+        /// </summary>
         public static string FormatCopyName(string name, ConnectionType type, string group, ConnectionEngine engine)
         {
-            throw new NotImplementedException();
+            string copyName = string.Format(UIResources.CopyOfX, name);
+            string candidate = copyName;
+            for (int i = 2; engine.Connections.Any(c => c.ConnectionType == type && c.Name == candidate && c.GroupMain.NullToEmpty() == group.NullToEmpty()); i++)
+            {
+                candidate = copyName + " (" + i + ")";
+            }
+            return candidate;
         }
         /// <summary>
         /// Removes the entry from the data source and writes the data file.

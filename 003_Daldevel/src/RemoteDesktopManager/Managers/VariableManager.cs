@@ -4,9 +4,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class VariableManager
     {
+        /// <summary>
+        /// Replaces the entry's own variables in the text: $NAME$, $HOST$, $USERNAME$, $DOMAIN$,
+        /// $QUICK_CONNECT$, and $PASSWORD$ only when includePassword.
+        /// </summary>
         public static string ReplaceVariables(string text, Connection connection, int x, bool includePassword)
         {
-            throw new NotImplementedException();
+            if (string.IsNullOrEmpty(text) || connection == null || !text.Contains('$'))
+            {
+                return text;
+            }
+            text = text.Replace("$NAME$", connection.Name)
+                       .Replace("$HOST$", connection.HostWithPort)
+                       .Replace("$USERNAME$", connection.HostUserName)
+                       .Replace("$DOMAIN$", connection.HostDomain)
+                       .Replace("$QUICK_CONNECT$", connection.QuickConnectValue);
+            return includePassword ? text.Replace("$PASSWORD$", connection.HostPassword) : text;
         }
         public static Connection ApplyVariables(bool a, bool b, Connection connection, int x, bool c)
         {
