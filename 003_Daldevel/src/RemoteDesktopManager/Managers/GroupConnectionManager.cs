@@ -252,8 +252,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static void MoveConnections(BaseConnectionDataSource datasource, IConnectionSource source, string newGroup, Connection[] connections, string[] groups, bool copy = false, Connection parent = null)
         {
-            // Marks folder entries built on the fly for paths with no stored folder entry. An
-            // entry whose source carries this tag is never added to the save list and never
+            // Marks folder entries built on the fly for paths with no stored folder entry, and a
+            // moved folder merged into the one already at the destination. An entry carrying this
+            // tag is never added to the save list, and a folder whose source carries it is never
             // deleted.
             var virtualFolderTag = "{68F45605-9DE7-473B-80DE-EB263D0AC299}";
 
@@ -322,12 +323,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 //Add to groups to be moved
                 groupsToMove.Add(groupConnection);
-                groupsToMoveNames.Add(groupConnection.Group);
+                groupsToMoveNames.Add(groupConnection.Name);
             }
 
-            // A clash is a folder directly in newGroup whose Group matches a folder being moved.
+            // A clash is a folder directly in newGroup whose name matches a folder being moved.
             // The user can cancel before anything is changed.
-            var folderCollide = engine.FindConnectionsInGroup(newGroup, false).Where(x => x.ConnectionType == ConnectionType.Group && x.GroupMain == newGroup).Where(x => groupsToMoveNames.Contains(x.Group)).Any();
+            var folderCollide = engine.FindConnectionsInGroup(newGroup, false).Where(x => x.ConnectionType == ConnectionType.Group && x.ParentGroupName == newGroup).Where(x => groupsToMoveNames.Contains(x.Name)).Any();
             if (folderCollide)
             {
                 if (UIService.ShowYesNoWarningMessage(MsgResources.AFolderOfTheSameNameAlreadyExistsAreYouSureYouWantToContinue) != DialogResult.Yes)
@@ -445,7 +446,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         MakeConnection(connection.GroupMain, subConn, oldGroupMain);
 
                         //We dont want to delete a destimation folder;
-                        if (engine.FindConnectionsInGroup(group, false).Any(x => x.ConnectionType == ConnectionType.Group && x.Group == c.Group && x.ID != c.ID) && c.Tag as string != virtualFolderTag)
+                        if (engine.FindConnectionsInGroup(group, false).Any(x => x.ConnectionType == ConnectionType.Group && x.Group == g2 && x.ID != c.ID) && c.Tag as string != virtualFolderTag)
                         {
                             ConnectionManager.DeleteConnection(datasource, connection);
                             connection.Tag = virtualFolderTag;
@@ -520,7 +521,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             connectionsToSave.Add(subConnection);
                         });
                     }
-                    if (c.Tag as string != virtualFolderTag)
+                    if (connection.Tag as string != virtualFolderTag)
                         connectionsToSave.Add(connection);
                 }
             }
