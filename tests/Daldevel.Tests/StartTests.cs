@@ -26,7 +26,7 @@ namespace Daldevel.Tests
         {
             GtkFixture.Start();
             var web = new Connection { Name = "web", ConnectionType = ConnectionType.Web, Group = "A\\B" };
-            var ssh = new Connection { Name = "ssh", ConnectionType = ConnectionType.SSHShell, Group = "A\\B", ParentID = web.IDString, IsSubConnection = true };
+            var ssh = new Connection { Name = "ssh", ConnectionType = ConnectionType.SSHShell, Group = "A\\B", ParentID = web.IDString };
             var folder = new Connection { Name = "C", ConnectionType = ConnectionType.Group, Group = "A\\C" };
             var both = new Connection { Name = "both", ConnectionType = ConnectionType.VNC, Group = "A\\C;" };
             SerializationManager.SaveObjectToFile(FileManager.DataSourceFileName, new RDMExport { Version = 2, Connections = new[] { ssh, folder, web, both } });
