@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
                 using var dialog = new Dialog(UIResources.BatchActionResults, null, DialogFlags.Modal, Stock.Ok, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
-                dialog.SetDefaultSize(500, 300);
+                dialog.SetDefaultSize(600, 300);
                 dialog.ContentArea.PackStart(new ScrolledWindow { view }, true, true, 0);
                 dialog.ShowAll();
                 dialog.Run();

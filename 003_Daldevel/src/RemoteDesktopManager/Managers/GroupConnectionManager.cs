@@ -753,9 +753,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             IEnumerable<Client.ITreeListNode> selectedNodes = null;
             if (treeSource != null)
             {
-                // Only nodes whose entry is among the source's current connections count.
+                // Only entry nodes whose entry is among the source's current connections count.
                 List<Guid> currentIDs = ((IConnectionSource)treeSource).CurrentConnections.Select(c => c.ID).ToList();
-                selectedNodes = treeSource.CurrentSelectedNodes.Where(n => currentIDs.Contains(((Connection)((Client.ITagNode)n).Tag).ID));
+                selectedNodes = treeSource.CurrentSelectedNodes.Where(n => ((Client.ITagNode)n).Tag is Connection c && currentIDs.Contains(c.ID));
             }
 
             if (connection.IsSubConnection)
