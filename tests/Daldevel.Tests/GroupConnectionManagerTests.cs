@@ -80,12 +80,12 @@ namespace Daldevel.Tests
         }
 
         [Fact]
-        public void FolderIntoItsChildIsRefusedOthersMove()
+        public async Task FolderIntoItsChildIsRefusedOthersMove()
         {
             var ds = Open("Group|A|A", "Group|S|A\\S", "Group|C|C", "Web|w|C");
             var answered = Answer("Warning", "alt+o");
             GroupConnectionManager.MoveConnections(ds, null, "A\\S", [], ["A", "C"]);
-            Assert.Equal(0, answered.Result);
+            Assert.Equal(0, await answered);
             var saved = Saved(ds);
             Assert.Equal("A", saved["A"].Single().Group);
             Assert.Equal("A\\S\\C", saved["C"].Single().Group);
@@ -93,12 +93,12 @@ namespace Daldevel.Tests
         }
 
         [Fact]
-        public void FolderOfTheSameNameWarnsThenMerges()
+        public async Task FolderOfTheSameNameWarnsThenMerges()
         {
             var ds = Open("Group|A|A", "Web|e1|A", "Group|B|B", "Group|A|B\\A", "Web|e2|B\\A");
             var answered = Answer("Warning", "alt+y");
             GroupConnectionManager.MoveConnections(ds, null, "B", [], ["A"]);
-            Assert.Equal(0, answered.Result);
+            Assert.Equal(0, await answered);
             var saved = Saved(ds);
             Assert.Equal("B\\A", saved["A"].Single().Group);
             Assert.Equal(["B\\A", "B\\A"], new[] { "e1", "e2" }.Select(n => saved[n].Single().Group));
@@ -141,7 +141,7 @@ namespace Daldevel.Tests
         }
 
         [Fact]
-        public void BatchActionSetsWebAutofillAndFailsOthers()
+        public async Task BatchActionSetsWebAutofillAndFailsOthers()
         {
             var ds = Open("Web|w|A", "RDPConfigured|r|A");
             Select(_ => false);
@@ -154,7 +154,7 @@ namespace Daldevel.Tests
             Assert.Equal(MsgResources.BatchActionCouldNotBeExecuted, results[1].Message);
             var answered = Answer(UIResources.BatchActionResults.Replace(' ', '.'), "alt+o");
             action.Commit(results);
-            Assert.Equal(0, answered.Result);
+            Assert.Equal(0, await answered);
         }
 
         [Fact]

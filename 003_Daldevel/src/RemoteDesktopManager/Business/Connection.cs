@@ -40,6 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public TerminalConnection Terminal { get; set; } = new TerminalConnection();
         public PuttyConnection Putty { get; set; } = new PuttyConnection();
         public EventsConnection Events { get; set; } = new EventsConnection();
+
         private string groupMain;
 
         /// <summary>
@@ -82,9 +83,15 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         public string ParentID { get; set; }
 
+        /// <summary>
+        /// A mark held while the program runs; not saved.
+        /// </summary>
         [XmlIgnore]
         public object Tag { get; set; }
 
+        /// <summary>
+        /// What to do with the entry when the data source is back online.
+        /// </summary>
         public OfflineAction OfflineAction { get; set; }
 
         /// <summary>
@@ -93,6 +100,9 @@ namespace Daldevel.RemoteDesktopManager.Business
         [XmlIgnore]
         public string[] Groups => (Group ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries);
 
+        /// <summary>
+        /// A folder of higher priority sorts before its siblings.
+        /// </summary>
         public int SortPriority { get; set; }
 
         /// <summary>
