@@ -41,6 +41,7 @@ namespace Daldevel.RemoteDesktopManager
             ServiceContainer.Register(new BitmapWrapperFactory());
             ServiceContainer.Register(new WebBrowserService());
             ServiceContainer.Register(new ZohoVaultService());
+            ServiceContainer.Register(new X11KeyboardSimulator());
 
             AddOnManager.Load();
             LibraryManager.ServicesReady = true;

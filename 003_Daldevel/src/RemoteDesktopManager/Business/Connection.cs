@@ -16,6 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string ConnectionSubType { get; set; }
         public WebConnection Web { get; set; } = new WebConnection();
         public string HostWithPort { get; set; }
+        public string Host { get; set; }
         public string WebBrowserUrl { get; set; }
         public string QuickConnectValue { get; set; }
         public string Name { get; set; }

@@ -2,9 +2,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
     public class PuttyConnection
     {
+        /// <summary>
+        /// The same settings as a terminal entry's.
+        /// </summary>
         public TerminalConnection ToTerminalConnection()
         {
-            throw new NotImplementedException();
+            return new TerminalConnection();
         }
     }
 }

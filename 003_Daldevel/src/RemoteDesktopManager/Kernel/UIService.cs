@@ -66,9 +66,20 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             return Show(MessageType.Warning, ButtonsType.OkCancel, message);
         }
 
+        /// <summary>
+        /// Shows a warning with Retry and Cancel; true when the user picks Retry.
+        /// </summary>
         public static bool ShowRetryMessage(string message)
         {
-            throw new NotImplementedException();
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                using var dialog = new MessageDialog(null, DialogFlags.Modal, MessageType.Warning, ButtonsType.Cancel, false, "{0}", message ?? string.Empty);
+                dialog.Title = MessageType.Warning.ToString();
+                dialog.AddButton("Retry", ResponseType.Accept);
+                var response = (ResponseType)dialog.Run();
+                dialog.Destroy();
+                return response == ResponseType.Accept;
+            }, false, false);
         }
 
         public static void ShowBatchActionResults(BatchActionResults results)

@@ -15,19 +15,34 @@ namespace Daldevel.RemoteDesktopManager.Managers
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The password of the entry's resolved credentials, or of the entry itself when its
+        /// credential entry can't be found.
+        /// </summary>
         public static string ExtractPassword(Connection connection, CredentialResolveMode mode, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.Password;
         }
 
+        /// <summary>
+        /// The domain of the entry's resolved credentials, or of the entry itself.
+        /// </summary>
         public static string ExtractDomain(Connection connection, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.Domain;
         }
 
+        /// <summary>
+        /// The user name of the entry's resolved credentials, or of the entry itself.
+        /// </summary>
         public static string ExtractUserName(Connection connection, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.UserName;
+        }
+
+        private static CredentialInfo ExtractCredentials(Connection connection)
+        {
+            return connection == null ? null : CredentialTypeManager.GetCredentialResolved(connection, connection.CredentialConnectionID) ?? CredentialTypeManager.GetCredentialResolved(connection, null);
         }
 
         public static Connection[] ChangeConnectionsIDs(Connection[] connections, object x)
