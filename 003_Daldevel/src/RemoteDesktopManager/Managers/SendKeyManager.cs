@@ -508,6 +508,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var char3 = charReader.ReadChar();
             if (char3 == '\0')
             {
+                stringBuilder.Append(char2);
                 return;
             }
 
