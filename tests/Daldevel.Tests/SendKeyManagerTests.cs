@@ -72,9 +72,9 @@ namespace Daldevel.Tests
         {
             var credential = new Connection { ConnectionType = ConnectionType.CredentialManager, HostUserName = "carol", HostDomain = "corp" };
             ConnectionManager.DataSource.Engine.AddOrUpdate(credential);
-            var own = new Connection { ConnectionType = ConnectionType.RDPConfigured, HostUserName = "bob", HostDomain = "home", HostPassword = "secret" };
+            var own = new Connection { ConnectionType = ConnectionType.RDPConfigured, HostUserName = "renée", HostDomain = "home", HostPassword = "secret" };
             var named = new Connection { ConnectionType = ConnectionType.RDPConfigured, CredentialConnectionID = credential.IDString };
-            foreach (var (connection, expected) in new[] { (own, "home\\bob $PASSWORD$"), (named, "corp\\carol $PASSWORD$") })
+            foreach (var (connection, expected) in new[] { (own, "home\\renée $PASSWORD$"), (named, "corp\\carol $PASSWORD$") })
             {
                 var (window, first, _) = ShowWindow("Macro tokens");
                 SendKeyManager.Send("$DOMAIN$\\$USERNAME$ $PASSWORD$.", 300, 50, connection, false);
@@ -150,7 +150,7 @@ namespace Daldevel.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("PATH", path);
-                sshd.Kill();
+                sshd.Kill(true);
             }
         }
     }

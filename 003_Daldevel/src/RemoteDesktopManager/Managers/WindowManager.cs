@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -7,6 +8,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// </summary>
     public static class WindowManager
     {
+        [DllImport("libglib-2.0.so.0")]
+        private static extern bool g_main_context_acquire(nint context);
+
+        [DllImport("libglib-2.0.so.0")]
+        private static extern void g_main_context_release(nint context);
+
         /// <summary>
         /// Gives the window the keyboard focus and raises it.
         /// </summary>
@@ -64,14 +71,31 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             var startInfo = new ProcessStartInfo("xdotool", arguments) { RedirectStandardOutput = true };
             using var process = Process.Start(startInfo);
-            var output = process.StandardOutput.ReadToEnd();
+            var output = process.StandardOutput.ReadToEndAsync();
+
+            // On the GTK thread, the loop keeps running while xdotool types, so that this
+            // program's own windows read each key with the keymap that xdotool set for it.
+            if (g_main_context_acquire(0))
+            {
+                var waiting = true;
+                GLib.Timeout.Add(5, () => waiting);
+                while (!process.HasExited)
+                {
+                    GLib.MainContext.Iteration(true);
+                }
+
+                waiting = false;
+
+                g_main_context_release(0);
+            }
+
             process.WaitForExit();
             if (check && process.ExitCode != 0)
             {
                 throw new InvalidOperationException("xdotool " + arguments[0] + " failed with exit code " + process.ExitCode);
             }
 
-            return output;
+            return output.Result;
         }
     }
 }
