@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager
 {
     /// <summary>
-    /// A key by its Windows virtual-key value.
+    /// Windows virtual-key codes; NOOP is no key.
     /// </summary>
     public enum VirtualKeyCode
     {

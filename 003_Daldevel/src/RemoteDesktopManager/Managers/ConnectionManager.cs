@@ -1,13 +1,18 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class ConnectionManager
     {
+        /// <summary>
+        /// The entry made ready to be read before it opens; the entries here need nothing more,
+        /// so it is the entry itself.
+        /// </summary>
         public static Connection Prepare(Connection connection, bool a, bool b, bool c, bool d, bool e, bool f, CredentialResolveMode mode, object g, object h, object i, bool j)
         {
-            throw new NotImplementedException();
+            return connection;
         }
 
         public static Connection CreateConnectionDynamicInstance(ConnectionType type, bool x)
@@ -50,14 +55,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// A folder entry for a path that has none in the data source; it is not saved.
+        /// </summary>
         public static Connection CreateVirtualGroupConnection(string group)
         {
-            throw new NotImplementedException();
+            return CreateGroupConnection(group);
         }
 
+        /// <summary>
+        /// A new folder entry for the path, named after its last level.
+        /// </summary>
         public static Connection CreateGroupConnection(string group)
         {
-            throw new NotImplementedException();
+            return new Connection { ConnectionType = ConnectionType.Group, Group = group, Name = GroupConnectionManager.SplitGroup(group, true).LastOrDefault() };
         }
         /// <summary>
         /// The open data source, set by the start.
@@ -74,9 +85,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
             ds.Save();
         }
 
+        /// <summary>
+        /// The name of a copy of the entry put in the folder: "Copy of X", numbered when the folder
+        /// already has an entry of that type and name.
+        /// </summary>
         public static string FormatCopyName(string name, ConnectionType type, string group, ConnectionEngine engine)
         {
-            throw new NotImplementedException();
+            string copyName = string.Format(UIResources.CopyOfX, name);
+            string candidate = copyName;
+            for (int i = 2; engine.Connections.Any(c => c.ConnectionType == type && c.Name == candidate && c.GroupMain.NullToEmpty() == group.NullToEmpty()); i++)
+            {
+                candidate = copyName + " (" + i + ")";
+            }
+            return candidate;
         }
         /// <summary>
         /// Removes the entry from the data source and writes the data file.
