@@ -45,4 +45,31 @@ namespace Daldevel.RemoteDesktopManager
         LCONTROL = 0xA2,
         LMENU = 0xA4,
     }
+
+    /// <summary>
+    /// The X key names of the virtual keys.
+    /// </summary>
+    public static class VirtualKeyCodeExtensions
+    {
+        /// <summary>
+        /// The X keysym name of the key, as xdotool takes it.
+        /// </summary>
+        public static string ToXKeyName(this VirtualKeyCode key)
+        {
+            return key switch
+            {
+                VirtualKeyCode.BACK => "BackSpace",
+                VirtualKeyCode.SHIFT => "Shift_L",
+                VirtualKeyCode.CONTROL or VirtualKeyCode.LCONTROL => "Control_L",
+                VirtualKeyCode.MENU or VirtualKeyCode.LMENU => "Alt_L",
+                VirtualKeyCode.CAPITAL => "Caps_Lock",
+                VirtualKeyCode.MULTIPLY => "KP_Multiply",
+                VirtualKeyCode.ADD => "KP_Add",
+                VirtualKeyCode.SUBTRACT => "KP_Subtract",
+                VirtualKeyCode.DIVIDE => "KP_Divide",
+                // Tab, Return, Escape, End, Home, the arrows, Insert, Delete and F1 to F16.
+                _ => key.ToString()[0] + key.ToString().Substring(1).ToLowerInvariant()
+            };
+        }
+    }
 }

@@ -29,19 +29,34 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return new Connection { ConnectionType = type };
         }
 
+        /// <summary>
+        /// The password of the entry's resolved credentials, or of the entry itself when its
+        /// credential entry can't be found.
+        /// </summary>
         public static string ExtractPassword(Connection connection, CredentialResolveMode mode, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.Password;
         }
 
+        /// <summary>
+        /// The domain of the entry's resolved credentials, or of the entry itself.
+        /// </summary>
         public static string ExtractDomain(Connection connection, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.Domain;
         }
 
+        /// <summary>
+        /// The user name of the entry's resolved credentials, or of the entry itself.
+        /// </summary>
         public static string ExtractUserName(Connection connection, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.UserName;
+        }
+
+        private static CredentialInfo ExtractCredentials(Connection connection)
+        {
+            return connection == null ? null : CredentialTypeManager.GetCredentialResolved(connection, connection.CredentialConnectionID) ?? CredentialTypeManager.GetCredentialResolved(connection, null);
         }
 
         public static Connection[] ChangeConnectionsIDs(Connection[] connections, object x)
@@ -106,7 +121,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// Opens the entry's session, its variables applied to its host first: a web entry in the
-        /// browser, VNC and ARD in a session view, an add-on type through its add-on.
+        /// browser, VNC and ARD in a session view, a terminal entry in its terminal session (on a
+        /// copy holding the host), an add-on type through its add-on.
         /// </summary>
         public static void OpenConnection(Connection connection, OpenConnectionMode mode)
         {
@@ -132,6 +148,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         }
                     };
                     Open(connection, host, () => vnc.Connect() == 0, () => new SessionView(connection.TabTitle ?? connection.Name, vnc), vnc.StartUpdateProcess);
+                    break;
+
+                case ConnectionType.SSHShell:
+                case ConnectionType.SSHShellTelnet:
+                case ConnectionType.SSHShellRSHell:
+                    var terminal = (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(connection), typeof(Connection));
+                    terminal.Host = host;
+                    DaldevelTerminalManager.OpenSession(terminal);
                     break;
 
                 case ConnectionType.AddOn:
