@@ -1,8 +1,11 @@
 using System.Security;
-using Daldevel.RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
+    /// <summary>
+    /// What the quick connect is asked to open: a type (RDP, ARD, VNC, WEB, SSH) or a template's
+    /// name, the typed host, and what the new entry takes besides.
+    /// </summary>
     public class QuickConnectParameter
     {
         public OpenConnectionMode ConnectionMode { get; set; }

@@ -1,7 +1,8 @@
-using Daldevel.RemoteDesktopManager;
-
 namespace Daldevel.RemoteDesktopManager.Business
 {
+    /// <summary>
+    /// An entry's RDP settings: its RD gateway.
+    /// </summary>
     public class RDPConnection
     {
         public string GatewayHostname { get; set; }
