@@ -42,6 +42,10 @@ namespace Daldevel.RemoteDesktopManager
             ServiceContainer.Register(new WebBrowserService());
             ServiceContainer.Register(new ZohoVaultService());
 
+            // The clipboard's owner-change listener and its clear on the tick start here, on the
+            // GTK thread.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ClipboardManager).TypeHandle);
+
             AddOnManager.Load();
             LibraryManager.ServicesReady = true;
 

@@ -31,10 +31,22 @@ namespace Daldevel.RemoteDesktopManager.Business
         public ProxyTunnelConnection ProxyTunnel { get; set; } = new ProxyTunnelConnection();
         [XmlIgnore]
         public object Jetsocat { get; set; }
+        /// <summary>
+        /// The passwords the entry had before.
+        /// </summary>
+        public string[] PasswordHistory { get; set; }
+
+        /// <summary>
+        /// Forgets the passwords the entry had before.
+        /// </summary>
         public void ClearPasswordHistory()
         {
-            throw new NotImplementedException();
+            PasswordHistory = null;
         }
+
+        /// <summary>
+        /// The sub-connections carried with the entry.
+        /// </summary>
         public Connection[] Children { get; set; }
         public int SubMode { get; set; }
         public TerminalConnection Terminal { get; set; } = new TerminalConnection();

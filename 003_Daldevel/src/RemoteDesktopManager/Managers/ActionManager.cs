@@ -1,21 +1,27 @@
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class ActionManager
     {
+        /// <summary>
+        /// Has the data source fill in the secrets of the entries.
+        /// </summary>
         public static void ResolveSensitivesAndPasswords(Connection[] connections)
         {
-            throw new NotImplementedException();
+            connections.ForEach(connection => ConnectionManager.DataSource?.ResolvePasswords(connection));
         }
         public static Connection[] UnParentConnection(ConnectionEngine engine, Connection connection)
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// The value to hand out: the data source keeps values as they are, so it is the value
+        /// itself.
+        /// </summary>
         public static string ResolveSensitiveOrPassword(string value, bool isSensitive)
         {
-            throw new NotImplementedException();
+            return value;
         }
     }
 }

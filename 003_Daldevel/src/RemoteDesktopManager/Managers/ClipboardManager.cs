@@ -66,17 +66,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
             ActionManager.ResolveSensitivesAndPasswords(connections);
             exportedConnections.AddRange(copyParameters.ChangeID ? ConnectionManager.ChangeConnectionsIDs(connections, null) : connections);
 
-            foreach(var exportedConnection in exportedConnections)
+            for (var index = 0; index < exportedConnections.Count; index++)
             {
+                var exportedConnection = exportedConnections[index];
                 if(copyParameters.ResolveVariables)
                 {
-                    var index = exportedConnections.IndexOf(exportedConnection);
-                    var connect = VariableManager.ApplyVariables(false,
+                    exportedConnection = VariableManager.ApplyVariables(false,
                         false,
                         exportedConnection,
                         0,
                         true);
-                    exportedConnections[index] = connect;
+                    exportedConnections[index] = exportedConnection;
                 }
 
                 if(!copyParameters.IncludePasswordHistory)
@@ -219,6 +219,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             value = ActionManager.ResolveSensitiveOrPassword(value, isSensitive);
+            if (DefaultClearClipboardDelay > 0)
+                CurrentClearClipboardDelay = DefaultClearClipboardDelay;
             return SetText(value);
         }
 
@@ -268,6 +270,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 },
                 (clip)=> { ClipboardData.Clear(); });
 
+            if (DefaultClearClipboardDelay > 0)
+                CurrentClearClipboardDelay = DefaultClearClipboardDelay;
             return true;
         }
 

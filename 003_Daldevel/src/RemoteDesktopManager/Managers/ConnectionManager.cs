@@ -30,9 +30,28 @@ namespace Daldevel.RemoteDesktopManager.Managers
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Copies of the entries and of their sub-connections with new ids; a ParentID naming a
+        /// copied entry names its copy.
+        /// </summary>
         public static Connection[] ChangeConnectionsIDs(Connection[] connections, object x)
         {
-            throw new NotImplementedException();
+            var copies = connections.Select(c => (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(c), typeof(Connection))).ToArray();
+            var ids = new Dictionary<string, string>();
+            var all = new List<Connection>();
+
+            void Renew(Connection connection)
+            {
+                var oldID = connection.IDString;
+                connection.ID = Guid.NewGuid();
+                ids[oldID] = connection.IDString;
+                all.Add(connection);
+                connection.Children?.ForEach(Renew);
+            }
+
+            copies.ForEach(Renew);
+            all.Where(c => c.ParentID != null && ids.ContainsKey(c.ParentID)).ForEach(c => c.ParentID = ids[c.ParentID]);
+            return copies;
         }
 
         public static Connection CreateVirtualGroupConnection(string group)

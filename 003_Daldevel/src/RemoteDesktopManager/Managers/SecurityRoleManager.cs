@@ -2,9 +2,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class SecurityRoleManager
     {
+        /// <summary>
+        /// The roles as stored: trimmed, without empty ones.
+        /// </summary>
         public static string[] FormatRolesForStorage(string[] roles)
         {
-            throw new NotImplementedException();
+            return roles.Select(r => r?.Trim()).Where(r => !string.IsNullOrEmpty(r)).ToArray();
         }
     }
 }

@@ -8,9 +8,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// A copy of the entry with the variables of its text fields replaced.
+        /// </summary>
         public static Connection ApplyVariables(bool a, bool b, Connection connection, int x, bool c)
         {
-            throw new NotImplementedException();
+            var copy = (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(connection), typeof(Connection));
+
+            foreach (var property in typeof(Connection).GetProperties().Where(p => p.PropertyType == typeof(string) && p.CanWrite))
+            {
+                var value = (string)property.GetValue(copy);
+                if (!string.IsNullOrEmpty(value))
+                {
+                    property.SetValue(copy, ReplaceVariables(value, connection, x, c));
+                }
+            }
+
+            return copy;
         }
     }
 }
