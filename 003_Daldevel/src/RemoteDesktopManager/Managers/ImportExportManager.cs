@@ -5,9 +5,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static class ImportExportManager
     {
+        private static readonly List<ISessionImportAddOn> importAddOns = new List<ISessionImportAddOn>();
+
+        /// <summary>
+        /// The registered import add-ons.
+        /// </summary>
+        public static ISessionImportAddOn[] ImportAddOns => importAddOns.ToArray();
+
+        /// <summary>
+        /// Registers an import add-on.
+        /// </summary>
         public static void RegisterAddOn(ISessionImportAddOn addOn, bool isAddOn)
         {
-            throw new NotImplementedException();
+            importAddOns.Add(addOn);
         }
         /// <summary>
         /// Adds the entries of an RDMExport text into the folder of the data source; their own
