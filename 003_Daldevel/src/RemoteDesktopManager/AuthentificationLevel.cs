@@ -1,8 +1,13 @@
 namespace Daldevel.RemoteDesktopManager
 {
+    /// <summary>
+    /// What to do when the server's certificate cannot be trusted, numbered as RDP files number
+    /// their authentication levels.
+    /// </summary>
     public enum AuthentificationLevel
     {
-        DontConnect,
-        WarnMe,
+        ConnectDontWarnMe = 0,
+        DontConnect = 1,
+        WarnMe = 2,
     }
 }

@@ -76,9 +76,26 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Asks whether to trust the certificate, showing its subject, issuer, validity,
+        /// thumbprint and the status of the chain built with the given policy: accept once (OK),
+        /// accept and install (Yes) or refuse (Cancel, also when the dialog is closed).
+        /// </summary>
         public static DialogResult ShowCertificatePrompt(X509Certificate2 certificate, X509Chain chain)
         {
-            throw new NotImplementedException();
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                chain.Build(certificate);
+                var status = string.Join(Environment.NewLine, chain.ChainStatus.Select(s => s.StatusInformation.Trim()));
+                using var dialog = new Dialog("Certificate", null, DialogFlags.Modal,
+                    "_Accept once", ResponseType.Ok, "Accept and _install", ResponseType.Yes, "_Refuse", ResponseType.Cancel);
+                dialog.ContentArea.PackStart(new Label($"The certificate could not be verified.\n\nSubject: {certificate.Subject}\nIssuer: {certificate.Issuer}\n"
+                    + $"Valid from {certificate.NotBefore} to {certificate.NotAfter}\nThumbprint: {certificate.Thumbprint}\n\n{status}"), true, true, 12);
+                dialog.ShowAll();
+                var response = (ResponseType)dialog.Run();
+                dialog.Destroy();
+                return response == ResponseType.Ok ? DialogResult.OK : response == ResponseType.Yes ? DialogResult.Yes : DialogResult.Cancel;
+            }, false, false);
         }
 
         /// <summary>
