@@ -11,9 +11,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             connections.ForEach(connection => ConnectionManager.DataSource?.ResolvePasswords(connection));
         }
+        /// <summary>
+        /// Detaches the sub-connection from its parent; it stays in its folder. Returns the
+        /// detached entry.
+        /// </summary>
         public static Connection[] UnParentConnection(ConnectionEngine engine, Connection connection)
         {
-            throw new NotImplementedException();
+            connection.ParentID = null;
+            return [connection];
         }
         /// <summary>
         /// The value to hand out: the data source keeps values as they are, so it is the value

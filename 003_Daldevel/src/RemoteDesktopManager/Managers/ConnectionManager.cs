@@ -1,5 +1,6 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -19,19 +20,34 @@ namespace Daldevel.RemoteDesktopManager.Managers
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The password of the entry's resolved credentials, or of the entry itself when its
+        /// credential entry can't be found.
+        /// </summary>
         public static string ExtractPassword(Connection connection, CredentialResolveMode mode, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.Password;
         }
 
+        /// <summary>
+        /// The domain of the entry's resolved credentials, or of the entry itself.
+        /// </summary>
         public static string ExtractDomain(Connection connection, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.Domain;
         }
 
+        /// <summary>
+        /// The user name of the entry's resolved credentials, or of the entry itself.
+        /// </summary>
         public static string ExtractUserName(Connection connection, bool x)
         {
-            throw new NotImplementedException();
+            return ExtractCredentials(connection)?.UserName;
+        }
+
+        private static CredentialInfo ExtractCredentials(Connection connection)
+        {
+            return connection == null ? null : CredentialTypeManager.GetCredentialResolved(connection, connection.CredentialConnectionID) ?? CredentialTypeManager.GetCredentialResolved(connection, null);
         }
 
         /// <summary>
@@ -58,14 +74,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return copies;
         }
 
+        /// <summary>
+        /// A folder entry for a path that has none in the data source; it is not saved.
+        /// </summary>
         public static Connection CreateVirtualGroupConnection(string group)
         {
-            throw new NotImplementedException();
+            return CreateGroupConnection(group);
         }
 
+        /// <summary>
+        /// A new folder entry for the path, named after its last level.
+        /// </summary>
         public static Connection CreateGroupConnection(string group)
         {
-            throw new NotImplementedException();
+            return new Connection { ConnectionType = ConnectionType.Group, Group = group, Name = GroupConnectionManager.SplitGroup(group, true).LastOrDefault() };
         }
         /// <summary>
         /// The open data source, set by the start.
@@ -82,9 +104,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
             ds.Save();
         }
 
+        /// <summary>
+        /// The name of a copy of the entry put in the folder: "Copy of X", numbered when the folder
+        /// already has an entry of that type and name.
+        /// </summary>
         public static string FormatCopyName(string name, ConnectionType type, string group, ConnectionEngine engine)
         {
-            throw new NotImplementedException();
+            string copyName = string.Format(UIResources.CopyOfX, name);
+            string candidate = copyName;
+            for (int i = 2; engine.Connections.Any(c => c.ConnectionType == type && c.Name == candidate && c.GroupMain.NullToEmpty() == group.NullToEmpty()); i++)
+            {
+                candidate = copyName + " (" + i + ")";
+            }
+            return candidate;
         }
         /// <summary>
         /// Removes the entry from the data source and writes the data file.
