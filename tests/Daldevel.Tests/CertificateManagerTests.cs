@@ -13,9 +13,7 @@ namespace Daldevel.Tests
             GtkFixture.Start();
         }
 
-        /// <summary>
-        /// Waits for the window of that title, focuses it and types the keys, as a person would.
-        /// </summary>
+        // Focuses the window of that title and types the keys, as a person would.
         internal static void AnswerDialog(string title, string keys)
         {
             ClipboardManagerTests.Run("xdotool", $"search --sync --onlyvisible --name ^{title}$ windowfocus --sync key --delay 100 {keys}");

@@ -78,15 +78,16 @@ namespace Daldevel.Tests
         public void EntriesCopiedArePastedIntoAnotherFolder()
         {
             var sub = new Connection { Name = "sub" };
-            var entry = new Connection { Name = "e", Group = "Src\\A", HostPassword = "pw", PasswordHistory = new[] { "old" }, Children = new[] { sub } };
+            var entry = new Connection { Name = "e", Group = "Src\\A", HostWithPort = "$NAME$.lan", PasswordHistory = new[] { "old" }, Children = new[] { sub } };
             ConnectionManager.SaveConnection(ConnectionManager.DataSource, entry, null, false, false);
-            var parameters = new ConnectionCopyParameters { ChangeID = true };
+            var parameters = new ConnectionCopyParameters { ChangeID = true, ResolveVariables = true };
 
             ClipboardManager.Copy(new[] { entry }, new[] { entry }, parameters);
+            Assert.Contains(ConnectionManager.DataSource.ID, ClipboardManager.GetText());
             var pasted = ClipboardManager.Paste("Dst").Single();
 
             Assert.NotEqual(entry.ID, pasted.ID);
-            Assert.Equal(("Dst", "pw", null, 0), (pasted.Group, pasted.HostPassword, pasted.PasswordHistory, pasted.Children.Length));
+            Assert.Equal(("Dst", "e.lan", null, 0), (pasted.Group, pasted.HostWithPort, pasted.PasswordHistory, pasted.Children.Length));
             Assert.Equal("Dst", ConnectionManager.DataSource.Engine.FindConnection(pasted.ID).Group);
             Assert.Equal(("Src\\A", "old", 1), (entry.Group, entry.PasswordHistory[0], entry.Children.Length));
 
