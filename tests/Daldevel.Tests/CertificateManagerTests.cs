@@ -16,7 +16,7 @@ namespace Daldevel.Tests
         // Focuses the window of that title and types the keys, as a person would.
         internal static void AnswerDialog(string title, string keys)
         {
-            ClipboardManagerTests.Run("xdotool", $"search --sync --onlyvisible --name ^{title}$ windowfocus --sync key --delay 100 {keys}");
+            ClipboardManagerTests.Run("xdotool", $"search --sync --onlyvisible --name ^{title}$ windowfocus --sync key --delay 100 {keys} sleep 0.3");
         }
 
         private static X509Certificate2 MakeCertificate()
