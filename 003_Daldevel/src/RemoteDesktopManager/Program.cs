@@ -43,6 +43,10 @@ namespace Daldevel.RemoteDesktopManager
             ServiceContainer.Register(new ZohoVaultService());
             ServiceContainer.Register(new X11KeyboardSimulator());
 
+            // The clipboard's owner-change listener and its clear on the tick start here, on the
+            // GTK thread.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ClipboardManager).TypeHandle);
+
             AddOnManager.Load();
             LibraryManager.ServicesReady = true;
 
