@@ -24,14 +24,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static Connection CreateFromTemplate(string template, bool x, ConnectionType type)
         {
             var found = DataSource.Engine.Connections.FirstOrDefault(c => c.Name == template);
-            if (found == null)
-            {
-                return null;
-            }
-
-            var copy = (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(found), typeof(Connection));
-            copy.ID = Guid.NewGuid();
-            return copy;
+            return found == null ? null : ConnectionManager.ChangeConnectionsIDs(new[] { found }, null)[0];
         }
     }
 }
