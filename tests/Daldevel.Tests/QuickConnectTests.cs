@@ -24,6 +24,7 @@ namespace Daldevel.Tests
         {
             Environment.SetEnvironmentVariable("PATH", path);
             sshd?.Kill();
+            OnGtk(() => Gtk.Window.ListToplevels().OfType<SessionView>().ToList().ForEach(v => v.Close()));
             OptionManager.Options.QuickConnectPrefix = string.Empty;
             OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.None;
         }
@@ -156,8 +157,10 @@ namespace Daldevel.Tests
 
             // The red xmessage at 0,0; xev at 150,0.
             var view = WaitForView("vnc view", 60, 30, 0xff0000);
-            Process.Start("xdotool", "search --name \"^vnc view$\" mousemove --window %1 170 20 click 1 windowfocus --sync %1 key a").WaitForExit();
-            WaitFor(() => server.Events.Contains("ButtonPress") && server.Events.Contains("(keysym 0x61, a)"), "the click and the key");
+            Process.Start("xdotool", "search --name \"^vnc view$\" windowraise %1 mousemove --window %1 170 20 click 1 windowfocus --sync %1").WaitForExit();
+            // A press can be lost while the focus moves: the key is typed again until it arrives.
+            WaitFor(() => Process.Start("xdotool", "key a").WaitForExit(1000) && server.Events.Contains("(keysym 0x61, a)"), "the key");
+            Assert.Contains("ButtonPress", server.Events);
             Assert.True(Connected(server.Port));
 
             OnGtk(view.Close);

@@ -9,6 +9,14 @@ namespace Daldevel.RemoteDesktopManager.Forms
     /// </summary>
     public class FrmMain : Gtk.Window
     {
+        /// <summary>
+        /// The wrapper GTK makes of a window whose managed object is gone, so that its last
+        /// signals still find one.
+        /// </summary>
+        public FrmMain(IntPtr raw) : base(raw)
+        {
+        }
+
         public FrmMain() : base(ApplicationManager.Descriptor.ApplicationName)
         {
             CurrentAllConnectionTree = new ConnectionTree("Data source", () => EngineCurrencyManager.DataSourceEngine);

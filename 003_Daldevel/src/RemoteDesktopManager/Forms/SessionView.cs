@@ -12,8 +12,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
     public class SessionView : Gtk.Window
     {
         private readonly IVNCSession vnc;
-        private readonly IRDPSession rdp;
-        private readonly Dictionary<long, (Gdk.Cursor Cursor, IntPtr Data)> cursors = new();
+        private readonly RDPSandbox rdp;
         private int buttonMask;
         private bool closed;
 
@@ -29,23 +28,29 @@ namespace Daldevel.RemoteDesktopManager.Forms
         }
 
         /// <summary>
-        /// A view of a connected RDP session; the view closes when the session ends.
+        /// A view of a connected RDP session of the helper program; the view closes when the
+        /// session ends.
         /// </summary>
-        public SessionView(string title, IRDPSession session) : this(title)
+        public SessionView(string title, RDPSandbox session) : this(title)
         {
             rdp = session;
-            session.OnRegionUpdated = RegionUpdated;
-            session.OnDesktopSizeChanged = DesktopSizeChanged;
-            session.OnNewCursor = NewCursor;
-            session.OnSetCursor = id => OnGtkThread(() => Window.Cursor = cursors.TryGetValue(id, out var c) ? c.Cursor : null);
-            session.OnDefaultCursor = () => OnGtkThread(() => Window.Cursor = null);
-            session.OnFreeCursor = FreeCursor;
-            session.OnDisconnectionCompleted = () => OnGtkThread(() =>
+            session.RegionUpdated = RegionUpdated;
+            session.DesktopSizeChanged = DesktopSizeChanged;
+            session.CursorChanged = cursor => OnGtkThread(() => Window.Cursor = cursor == null ? null : NewCursor(cursor));
+            session.Disconnected = () => OnGtkThread(() =>
             {
                 closed = true;
                 Destroy();
             });
             Resize(session.Width, session.Height);
+        }
+
+        /// <summary>
+        /// The wrapper GTK makes of a view whose managed object is gone, so that its last signals
+        /// still find one.
+        /// </summary>
+        public SessionView(IntPtr raw) : base(raw)
+        {
         }
 
         private SessionView(string title) : base(title)
@@ -82,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
             }
             else
             {
-                rdp.Disconnect();
+                ThreadManager.ExecuteInBackground(rdp.Disconnect);
             }
 
             return base.OnDeleteEvent(evnt);
@@ -120,7 +125,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
             }
             else
             {
-                rdp.SendMouseInput(RDPConstants.PTRFLAGS_MOVE, (int)evnt.X, (int)evnt.Y);
+                rdp.Session.SendMouseInput(RDPConstants.PTRFLAGS_MOVE, (int)evnt.X, (int)evnt.Y);
             }
 
             return true;
@@ -139,7 +144,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
             }
             else
             {
-                rdp.SendMouseInput(RDPConstants.PTRFLAGS_WHEEL | (up ? 0x78 : RDPConstants.PTRFLAGS_WHEEL_NEGATIVE | 0x88), (int)evnt.X, (int)evnt.Y);
+                rdp.Session.SendMouseInput(RDPConstants.PTRFLAGS_WHEEL | (up ? 0x78 : RDPConstants.PTRFLAGS_WHEEL_NEGATIVE | 0x88), (int)evnt.X, (int)evnt.Y);
             }
 
             return true;
@@ -153,7 +158,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
             }
             else
             {
-                rdp.SendKeyboardInput(evnt.Key, evnt.State, evnt.KeyValue, evnt.HardwareKeycode, down);
+                rdp.Session.SendKeyboardInput(evnt.Key, evnt.State, evnt.KeyValue, evnt.HardwareKeycode, down);
             }
         }
 
@@ -177,7 +182,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
             else
             {
                 int flag = button == 1 ? RDPConstants.PTRFLAGS_LBUTTON : button == 2 ? RDPConstants.PTRFLAGS_MBUTTON : RDPConstants.PTRFLAGS_RBUTTON;
-                rdp.SendMouseInput(flag | (down ? RDPConstants.PTRFLAGS_DOWN : 0), x, y);
+                rdp.Session.SendMouseInput(flag | (down ? RDPConstants.PTRFLAGS_DOWN : 0), x, y);
             }
         }
 
@@ -196,31 +201,19 @@ namespace Daldevel.RemoteDesktopManager.Forms
         }
 
         /// <summary>
-        /// Keeps the session's BGRA pixels as a GDK cursor (RGBA) under the cursor's id.
+        /// A GDK cursor of the session's cursor, its BGRA pixels turned to RGBA.
         /// </summary>
-        private void NewCursor(long id, IntPtr data, uint x, uint y, uint w, uint h, uint hotX, uint hotY)
+        private Gdk.Cursor NewCursor(RDPSandbox.Cursor cursor)
         {
-            var pixels = new byte[w * h * 4];
-            Marshal.Copy(data, pixels, 0, pixels.Length);
+            var pixbuf = new Gdk.Pixbuf(Gdk.Colorspace.Rgb, true, 8, cursor.Width, cursor.Height);
+            var pixels = (byte[])cursor.Pixels.Clone();
             for (int i = 0; i < pixels.Length; i += 4)
             {
                 (pixels[i], pixels[i + 2]) = (pixels[i + 2], pixels[i]);
             }
 
-            OnGtkThread(() =>
-            {
-                var pixbuf = new Gdk.Pixbuf(Gdk.Colorspace.Rgb, true, 8, (int)w, (int)h);
-                Marshal.Copy(pixels, 0, pixbuf.Pixels, pixels.Length);
-                cursors[id] = (new Gdk.Cursor(Display, pixbuf, (int)hotX, (int)hotY), data);
-            });
-        }
-
-        /// <summary>
-        /// Forgets the cursor and hands back the pixels it was made from.
-        /// </summary>
-        private IntPtr FreeCursor(long id)
-        {
-            return ThreadManager.InvokeAndReturn(() => cursors.Remove(id, out var c) ? c.Data : IntPtr.Zero, false, true);
+            Marshal.Copy(pixels, 0, pixbuf.Pixels, pixels.Length);
+            return new Gdk.Cursor(Display, pixbuf, cursor.HotX, cursor.HotY);
         }
 
         /// <summary>

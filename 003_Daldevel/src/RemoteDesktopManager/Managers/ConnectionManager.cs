@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.NativeSessions;
 using RemoteDesktopManager.AddOn;
 using System.Security;
+using System.Security.Cryptography.X509Certificates;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -140,7 +141,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// Opens the entry's session, its variables applied to its host first: a web entry in the
-        /// browser, VNC and ARD in a session view, a terminal entry in its terminal session (on a
+        /// browser, VNC and ARD in a session view, RDP through the helper program in a session view
+        /// (the certificate checked by CertificateManager, asking the user), a terminal entry in its terminal session (on a
         /// copy holding the host), an add-on type through its add-on.
         /// </summary>
         public static void OpenConnection(Connection connection, OpenConnectionMode mode)
@@ -167,6 +169,28 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         }
                     };
                     Open(connection, host, () => vnc.Connect() == 0, () => new SessionView(connection.TabTitle ?? connection.Name, vnc), vnc.StartUpdateProcess);
+                    break;
+
+                case ConnectionType.RDPConfigured:
+                    var rdp = new RDPSandbox
+                    {
+                        OnVerifyRDPX509Certificate = (data, name, port, flags) => CertificateManager.ValidateCertificate(X509Certificate2.CreateFromPem(data), AuthentificationLevel.WarnMe)
+                    };
+                    var configuration = new RDPConfiguration
+                    {
+                        Host = host,
+                        Port = connection.HostPort > 0 ? connection.HostPort : 3389,
+                        Username = connection.HostUserName,
+                        Domain = connection.HostDomain,
+                        Password = connection.HostPassword,
+                        UseNLA = true,
+                        UseTLS = true,
+                        ScreenColor = 32,
+                        GatewayHostname = connection.RDP.GatewayHostname,
+                        GatewayProfileUsageMethod = connection.RDP.GatewayProfileUsageMethod,
+                        GatewayUsageMethod = connection.RDP.GatewayUsageMethod
+                    };
+                    Open(connection, host, () => rdp.Connect(configuration).Succesful || Disconnect(rdp), () => new SessionView(connection.TabTitle ?? connection.Name, rdp), () => { });
                     break;
 
                 case ConnectionType.SSHShell:
@@ -200,6 +224,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 ThreadManager.Invoke(() => view().ShowAll());
                 start();
             });
+        }
+
+        /// <summary>
+        /// Ends the helper of a session that did not connect; false.
+        /// </summary>
+        private static bool Disconnect(RDPSandbox rdp)
+        {
+            rdp.Disconnect();
+            return false;
         }
 
         private static SecureString ToSecureString(string text)
