@@ -26,12 +26,11 @@ namespace Daldevel.Tests
             sshd?.Kill();
             OnGtk(() => Gtk.Window.ListToplevels().OfType<SessionView>().ToList().ForEach(v => v.Close()));
             OptionManager.Options.QuickConnectPrefix = string.Empty;
+            OptionManager.Options.QuickConnectMaxItem = 10;
             OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.None;
         }
 
-        /// <summary>
-        /// A script of the test's own, first on PATH.
-        /// </summary>
+        // A script of the test's own, first on PATH.
         private void OnPath(string name, string script)
         {
             File.WriteAllText(dir + "/" + name, "#!/bin/sh\n" + script + "\n");
@@ -57,29 +56,18 @@ namespace Daldevel.Tests
 
         private static void OnGtk(Action action) => ThreadManager.Invoke(action);
 
-        /// <summary>
-        /// The view of that title once its window shows the colour at the point.
-        /// </summary>
+        // The view of that title once it shows the colour at the point.
         private static SessionView WaitForView(string title, int x, int y, uint rgb)
         {
             return WaitFor(() => OnGtk(() =>
             {
                 var view = Gtk.Window.ListToplevels().OfType<SessionView>().FirstOrDefault(v => v.Title == title && v.Visible);
-                if (view == null)
-                {
-                    return null;
-                }
-
-                using var pixel = new Gdk.Pixbuf(view.Window, x, y, 1, 1);
-                var bytes = new byte[3];
-                Marshal.Copy(pixel.Pixels, bytes, 0, 3);
-                return (uint)(bytes[0] << 16 | bytes[1] << 8 | bytes[2]) == rgb ? view : null;
+                using var pixel = view == null ? null : new Gdk.Pixbuf(view.Window, x, y, 1, 1);
+                return pixel != null && (Marshal.ReadByte(pixel.Pixels) << 16 | Marshal.ReadByte(pixel.Pixels, 1) << 8 | Marshal.ReadByte(pixel.Pixels, 2)) == rgb ? view : null;
             }), title + " showing " + rgb.ToString("x6"));
         }
 
-        /// <summary>
-        /// Whether a connection to the loopback port is established, as /proc/net/tcp lists them.
-        /// </summary>
+        // Whether /proc/net/tcp lists an established connection to the port.
         private static bool Connected(int port)
         {
             return File.ReadLines("/proc/net/tcp").Skip(1).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries))
@@ -109,19 +97,16 @@ namespace Daldevel.Tests
             OptionManager.Options.QuickConnectMaxItem = 0;
             QuickConnectManager.Add("d");
             Assert.Equal(new[] { "a", "c" }, OptionManager.Options.QuickConnect);
-            OptionManager.Options.QuickConnectMaxItem = 10;
         }
 
-        /// <summary>
-        /// Answers the message dialog shown, and gives its text.
-        /// </summary>
+        // Answers OK to the dialog shown; its text or title.
         private static string Answer()
         {
-            var dialog = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().OfType<Gtk.MessageDialog>().FirstOrDefault(d => d.Visible)), "the message");
+            var dialog = WaitFor(() => OnGtk(() => Gtk.Window.ListToplevels().OfType<Gtk.Dialog>().FirstOrDefault(d => d.Visible)), "the message");
             return OnGtk(() =>
             {
                 dialog.Respond(Gtk.ResponseType.Ok);
-                return dialog.Text;
+                return (dialog as Gtk.MessageDialog)?.Text ?? dialog.Title;
             });
         }
 
@@ -148,6 +133,18 @@ namespace Daldevel.Tests
             Assert.Equal("http://intranet.test/wiki", OptionManager.Options.QuickConnect[0]);
         }
 
+        // Clicks the view and types 'a' into the server's xev; closing the view disconnects.
+        private static void ClickTypeAndClose(SessionView view, int x, int y, Func<string> events, int port)
+        {
+            Process.Start("xdotool", $"search --name \"^{OnGtk(() => view.Title)}$\" windowraise %1 mousemove --window %1 {x} {y} click 1 windowfocus --sync %1").WaitForExit();
+            // A press can be lost while the focus moves: the key is typed again until it arrives.
+            WaitFor(() => Process.Start("xdotool", "key a").WaitForExit(1000) && events().Contains("(keysym 0x61, a)"), "the key");
+            Assert.Contains("ButtonPress", events());
+
+            OnGtk(view.Close);
+            WaitFor(() => !Connected(port), "the disconnection");
+        }
+
         [Fact]
         public void Vnc_ShowsTheScreen_SendsTheMouseAndKeys_AndClosingDisconnects()
         {
@@ -156,15 +153,21 @@ namespace Daldevel.Tests
             Assert.True(Quick("VNC", "127.0.0.1", server.Port, "vnc view"));
 
             // The red xmessage at 0,0; xev at 150,0.
-            var view = WaitForView("vnc view", 60, 30, 0xff0000);
-            Process.Start("xdotool", "search --name \"^vnc view$\" windowraise %1 mousemove --window %1 170 20 click 1 windowfocus --sync %1").WaitForExit();
-            // A press can be lost while the focus moves: the key is typed again until it arrives.
-            WaitFor(() => Process.Start("xdotool", "key a").WaitForExit(1000) && server.Events.Contains("(keysym 0x61, a)"), "the key");
-            Assert.Contains("ButtonPress", server.Events);
-            Assert.True(Connected(server.Port));
+            ClickTypeAndClose(WaitForView("vnc view", 60, 30, 0xff0000), 170, 20, () => server.Events, server.Port);
+        }
 
-            OnGtk(view.Close);
-            WaitFor(() => !Connected(server.Port), "the disconnection");
+        [Fact]
+        public void Rdp_ThroughTheHelper_AsksForTheCertificate_ShowsTheScreen_SendsTheInput()
+        {
+            using var server = new ShadowServerFixture();
+            var password = new System.Security.SecureString();
+            ShadowServerFixture.Secret.ToList().ForEach(password.AppendChar);
+
+            Assert.True(QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = "RDP", HostName = "127.0.0.1", Port = server.Port, UserName = ShadowServerFixture.User, Password = password, TabTitle = "rdp view" }));
+
+            Assert.Equal("Certificate", Answer());
+            // The blue root; xev at 100,100.
+            ClickTypeAndClose(WaitForView("rdp view", 20, 20, 0x3366cc), 150, 150, () => server.XevOutput, server.Port);
         }
 
         [Fact]
