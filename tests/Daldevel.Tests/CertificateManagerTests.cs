@@ -75,9 +75,26 @@ namespace Daldevel.Tests
                 return validation.Result;
             }
 
+            // Accept once is clicked: a key answer (its mnemonic is Alt+A) loses the next A that
+            // GTK reads, which the macro tests type.
+            bool Click()
+            {
+                var validation = Task.Run(() => CertificateManager.ValidateCertificate(certificate, AuthentificationLevel.WarnMe));
+                ClipboardManagerTests.Run("xdotool", "search --sync --onlyvisible --name ^Certificate$ windowfocus --sync");
+                var button = ThreadManager.InvokeAndReturn(() =>
+                {
+                    var dialog = Gtk.Window.ListToplevels().OfType<Gtk.Dialog>().First(d => d.Title == "Certificate" && d.Visible);
+                    var b = dialog.GetWidgetForResponse((int)Gtk.ResponseType.Ok);
+                    b.TranslateCoordinates(dialog, b.Allocation.Width / 2, b.Allocation.Height / 2, out var x, out var y);
+                    return $"{x} {y}";
+                }, false, false);
+                ClipboardManagerTests.Run("xdotool", $"search --onlyvisible --name ^Certificate$ mousemove --window %1 {button} click 1");
+                return validation.Result;
+            }
+
             Assert.False(CertificateManager.ValidateCertificate(certificate, AuthentificationLevel.DontConnect));
             Assert.False(Answer("alt+r"));
-            Assert.True(Answer("alt+a"));
+            Assert.True(Click());
             Assert.Null(Find(certificate));
             Assert.True(Answer("alt+i"));
             try
