@@ -66,7 +66,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static Connection[] ChangeConnectionsIDs(Connection[] connections, object x)
         {
-            var copies = connections.Select(c => (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(c), typeof(Connection))).ToArray();
+            var copies = connections.Select(c => c.Clone(true)).ToArray();
             var ids = new Dictionary<string, string>();
             var all = new List<Connection>();
 
@@ -99,6 +99,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             return new Connection { ConnectionType = ConnectionType.Group, Group = group, Name = GroupConnectionManager.SplitGroup(group, true).LastOrDefault() };
         }
+
         /// <summary>
         /// The open data source, set by the start.
         /// </summary>
@@ -128,6 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             return candidate;
         }
+
         /// <summary>
         /// Removes the entry from the data source and writes the data file.
         /// </summary>
@@ -196,7 +198,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case ConnectionType.SSHShell:
                 case ConnectionType.SSHShellTelnet:
                 case ConnectionType.SSHShellRSHell:
-                    var terminal = (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(connection), typeof(Connection));
+                    var terminal = connection.Clone(true);
                     terminal.Host = host;
                     DaldevelTerminalManager.OpenSession(terminal);
                     break;

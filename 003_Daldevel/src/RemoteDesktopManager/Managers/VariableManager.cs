@@ -21,12 +21,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
                        .Replace("$QUICK_CONNECT$", connection.QuickConnectValue);
             return includePassword ? text.Replace("$PASSWORD$", connection.HostPassword) : text;
         }
+
         /// <summary>
         /// A copy of the entry with the variables of its text fields replaced.
         /// </summary>
         public static Connection ApplyVariables(bool a, bool b, Connection connection, int x, bool c)
         {
-            var copy = (Connection)SerializationManager.LoadObjectFromString(SerializationManager.SaveObjectToString(connection), typeof(Connection));
+            var copy = connection.Clone(true);
 
             foreach (var property in typeof(Connection).GetProperties().Where(p => p.PropertyType == typeof(string) && p.CanWrite))
             {
