@@ -67,6 +67,16 @@ namespace Daldevel.Tests
         }
 
         [Fact]
+        public void SecondSecureCopyWithNoListenerIsPastedInOrder()
+        {
+            Assert.True(OnGtk(() => ClipboardManager.Copy("first", forceMethod: ClipboardCopyMethod.Secure)));
+            Assert.True(OnGtk(() => ClipboardManager.Copy(new[] { ("user", false), ("pass", true) })));
+
+            Assert.Equal("user", Xclip());
+            Assert.Equal("pass", Xclip());
+        }
+
+        [Fact]
         public void EmptyValueShowsTheMessage()
         {
             var copy = Task.Run(() => ClipboardManager.Copy("", false, true, ClipboardCopyMethod.Secure));

@@ -242,13 +242,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                            })
                                    .ToArray();
 
-            ClipboardData.Clear();
-            // A leading empty entry goes first, then the values. Example with "user" and "pass":
-            // requests receive "", "user" and "pass" in turn, and a fourth request clears the
-            // clipboard.
-            ClipboardData.Enqueue(string.Empty);
-            values.ForEach(value => { ClipboardData.Enqueue(value); });
-
             var clipboard = GetClipboard();
 
             // When another owner takes the clipboard, the remaining values are dropped.
@@ -269,6 +262,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     }
                 },
                 (clip)=> { ClipboardData.Clear(); });
+
+            ClipboardData.Clear();
+            // A leading empty entry goes first, then the values. Example with "user" and "pass":
+            // requests receive "", "user" and "pass" in turn, and a fourth request clears the
+            // clipboard.
+            ClipboardData.Enqueue(string.Empty);
+            values.ForEach(value => { ClipboardData.Enqueue(value); });
 
             if (DefaultClearClipboardDelay > 0)
                 CurrentClearClipboardDelay = DefaultClearClipboardDelay;
@@ -310,7 +310,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                      clipboard.OwnerChange += (sender, args) =>
                                                               {
                                                                   var cb = (Clipboard)sender;
-                                                                  Listeners?.Invoke(sender, cb.WaitForText());
+                                                                  var text = cb.WaitForText();
+                                                                  Listeners?.Invoke(sender, text);
                                                               };
                                  }, false, false);
         }
