@@ -131,6 +131,14 @@ namespace Daldevel.Tests
 
             Assert.Equal("http://intranet.test/wiki", WaitFor(() => File.Exists(dir + "/args") ? File.ReadAllText(dir + "/args").Trim() : null, "the browser"));
             Assert.Equal("http://intranet.test/wiki", OptionManager.Options.QuickConnect[0]);
+
+            File.Delete(dir + "/args");
+            Assert.True(Quick("WEB", "portal.test", 18081));
+            Assert.Equal("http://portal.test:18081", WaitFor(() => File.Exists(dir + "/args") ? File.ReadAllText(dir + "/args").Trim() : null, "the browser"));
+
+            File.Delete(dir + "/args");
+            Assert.True(Quick("WEB", "portal.test:8080/app", 18081));
+            Assert.Equal("http://portal.test:8080/app", WaitFor(() => File.Exists(dir + "/args") ? File.ReadAllText(dir + "/args").Trim() : null, "the browser"));
         }
 
         // Clicks the view and types 'a' into the server's xev; closing the view disconnects.

@@ -8,6 +8,7 @@ using Daldevel.NativeSessions;
 using RemoteDesktopManager.AddOn;
 using System.Security;
 using System.Security.Cryptography.X509Certificates;
+using System.Text.RegularExpressions;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -154,6 +155,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             switch (connection.ConnectionType)
             {
                 case ConnectionType.Web:
+                    // The entry's port goes after the url's host, unless the url holds a port of its own.
+                    if (connection.HostPort > 0)
+                        host = Regex.Replace(host, @"^((?:[^/]*//)?[^/?#:]*)(?=[/?#]|$)", "$1:" + connection.HostPort);
                     ServiceContainer.Resolve<WebBrowserService>().OpenBrowser(connection, connection.Web, host, WebBrowserApplication.None, mode);
                     break;
 
