@@ -127,14 +127,17 @@ namespace Daldevel.Tests
         [Fact]
         public void ExtensionStatesFromTheFolders()
         {
+            var home = Environment.GetEnvironmentVariable("HOME");
+            var support = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Library", "Application Support");
+            Environment.SetEnvironmentVariable("HOME", Path.GetDirectoryName(Path.GetDirectoryName(support)));
             try
             {
                 Assert.Equal(ExtensionStatus.NotInstall, BrowserExtensionManager.ChromePluginState());
-                Directory.CreateDirectory(Path.Combine(BrowserExtensionManager.ChromeExtensionFullPath, "1.2.3_0"));
+                Directory.CreateDirectory(Path.Combine(support, "Google/Chrome/Default/Extensions/neimonjjffhehnojilepgfejkneaidmo/1.2.3_0"));
                 Assert.Equal(ExtensionStatus.NotUpdated, BrowserExtensionManager.ChromePluginState());
                 Assert.Equal("http://x/c", BrowserExtensionManager.GetExternalAddOnUrl("webloginchrome"));
 
-                var folder = Directory.CreateDirectory(Path.Combine(BrowserExtensionManager.FirefoxExtensionDefaultPath, "p.default", "extensions")).FullName;
+                var folder = Directory.CreateDirectory(Path.Combine(support, "Firefox/Profiles/p.default/extensions")).FullName;
                 using (var zip = ZipFile.Open(Path.Combine(folder, "DWLFirefox@daldevel.net.xpi"), ZipArchiveMode.Create))
                 using (var writer = new StreamWriter(zip.CreateEntry("manifest.json").Open()))
                 {
@@ -144,7 +147,7 @@ namespace Daldevel.Tests
             }
             finally
             {
-                Directory.Delete("~", true);
+                Environment.SetEnvironmentVariable("HOME", home);
             }
         }
 

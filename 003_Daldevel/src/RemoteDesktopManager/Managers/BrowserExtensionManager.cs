@@ -34,7 +34,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static string BrowserExtensionWebMenu => EXTERNAL_ADDON_MENU;
 
-        public static string ChromeExtensionFullPath => FileUtils.Combine(DEFAULT_CHROME_EXTENSION_PATH, CHROME_EXTENSION_ID);
+        public static string ChromeExtensionFullPath => FileUtils.Combine(ExpandHome(DEFAULT_CHROME_EXTENSION_PATH), CHROME_EXTENSION_ID);
 
         public static string ChromeExtensionName => CHROME_EXTENSION_NAME;
 
@@ -56,21 +56,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
-        public static string FirefoxExtensionDefaultPath => DEFAULT_FIREFOX_EXTENSION_PATH;
+        public static string FirefoxExtensionDefaultPath => ExpandHome(DEFAULT_FIREFOX_EXTENSION_PATH);
 
         public static string FirefoxExtensionName => FIREFOX_EXTENSION_NAME;
 
         public static string FirefoxHelpUrl => FIREFOX_HELP;
 
-        public static string OperaExtensionFullPath => FileUtils.Combine(DEFAULT_OPERA_EXTENSION_PATH, OPERA_EXTENSION_ID);
+        public static string OperaExtensionFullPath => FileUtils.Combine(ExpandHome(DEFAULT_OPERA_EXTENSION_PATH), OPERA_EXTENSION_ID);
 
         public static string OperaExtensionName => OPERA_EXTENSION_NAME;
 
         public static string OperaHelpUrl => OPERA_HELP;
 
-        public static string SafariExtensionFullPath => FileUtils.Combine(DEFAULT_SAFARI_EXTENSION_PATH, SAFARI_EXTENSION_ID + ".safariextz");
+        public static string SafariExtensionFullPath => FileUtils.Combine(ExpandHome(DEFAULT_SAFARI_EXTENSION_PATH), SAFARI_EXTENSION_ID + ".safariextz");
 
         public static string SafariExtensionName => SAFARI_EXTENSION_NAME;
+
+        /// <summary>
+        /// The path with its leading "~" made the user's home folder.
+        /// </summary>
+        private static string ExpandHome(string path) => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + path.Substring(1);
 
         /// <summary>
         /// A missing extension folder and a folder with no readable version both count as
