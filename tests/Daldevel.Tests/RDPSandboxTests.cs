@@ -134,7 +134,7 @@ public class RDPSandboxTests : IClassFixture<ShadowServerFixture>
     public void SessionRunsInTheHelperAndItsScreenIsReadFromSharedMemory()
     {
         var sandbox = new RDPSandbox();
-        int asked = 0, regions = 0;
+        int asked = 0, regions = 0, disconnections = 0;
         RDPSandbox.Cursor cursor = null;
         var gone = new ManualResetEventSlim();
         sandbox.OnAuthentication = (ref string u, ref string p, ref string d) =>
@@ -146,7 +146,11 @@ public class RDPSandboxTests : IClassFixture<ShadowServerFixture>
         sandbox.OnVerifyRDPX509Certificate = (data, host, port, flags) => true;
         sandbox.RegionUpdated = (x, y, w, h) => Interlocked.Increment(ref regions);
         sandbox.CursorChanged = c => cursor ??= c;
-        sandbox.Disconnected = gone.Set;
+        sandbox.Disconnected = () =>
+        {
+            Interlocked.Increment(ref disconnections);
+            gone.Set();
+        };
 
         var result = sandbox.Connect(new RDPConfiguration { Host = "127.0.0.1", Port = shadow.Port, Username = ShadowServerFixture.User, UseNLA = true, UseTLS = true, ScreenColor = 32 });
 
@@ -171,6 +175,10 @@ public class RDPSandboxTests : IClassFixture<ShadowServerFixture>
         sandbox.Disconnect();
         Assert.True(gone.Wait(10000));
         Assert.True(sandbox.Process.WaitForExit(10000));
+        // The link's end, after the session's, raises no second Disconnected; the screen is unmapped.
+        Thread.Sleep(500);
+        Assert.Equal(1, disconnections);
+        Assert.DoesNotContain(sandbox.ContainerID, File.ReadAllText("/proc/self/maps"));
     }
 
     [Fact]

@@ -17,6 +17,7 @@ public class RDPSandbox : IProxyCallbackHandler
     private readonly ManualResetEventSlim ended = new ();
     private Client client;
     private bool linked;
+    private int disconnected;
 
     /// <summary>
     /// Names the shared memory that holds the screen.
@@ -34,7 +35,7 @@ public class RDPSandbox : IProxyCallbackHandler
     public IRDPClientProxy Session { get; private set; }
 
     /// <summary>
-    /// The screen, four bytes a pixel, read-only; replaced on each size change.
+    /// The screen, four bytes a pixel, read-only; replaced on each size change, null once the session ends.
     /// </summary>
     public IMemoryBuffer MemoryBuffer { get; private set; }
 
@@ -58,7 +59,8 @@ public class RDPSandbox : IProxyCallbackHandler
     public ChannelDataReceived ChannelDataReceived { get; set; }
     public ErrorCodeReceived ErrorCodeReceived { get; set; }
     /// <summary>
-    /// Called when the session ends or the link to the helper is lost.
+    /// Called once, when the session ends or the link to the helper is lost; the screen is
+    /// released first.
     /// </summary>
     public OnDisconnectionCompleted Disconnected { get; set; }
 
@@ -74,7 +76,7 @@ public class RDPSandbox : IProxyCallbackHandler
         client.OnDisconnection += _ =>
         {
             linked = false;
-            Disconnected?.Invoke ();
+            End ();
         };
         client.RegisterCallee (this);
         Session = client.InstanciateProxy<IRDPClientProxy> ();
@@ -155,7 +157,7 @@ public class RDPSandbox : IProxyCallbackHandler
                 break;
             case nameof (IRDPServerProxy.OnDisconnectionCompleted):
                 ended.Set ();
-                Disconnected?.Invoke ();
+                End ();
                 break;
             case nameof (IRDPServerProxy.OnNewCursor):
                 long id = (long)parameters[0];
@@ -197,7 +199,20 @@ public class RDPSandbox : IProxyCallbackHandler
     }
 
     /// <summary>
-    /// Maps the screen the helper's session draws into, at the given size.
+    /// Releases the screen and raises Disconnected, once, whether the session or the link tells of
+    /// the end first.
+    /// </summary>
+    private void End ()
+    {
+        if (Interlocked.Exchange (ref disconnected, 1) == 0)
+        {
+            Map (0, 0);
+            Disconnected?.Invoke ();
+        }
+    }
+
+    /// <summary>
+    /// Maps the screen the helper's session draws into, at the given size; at size 0, none.
     /// </summary>
     private void Map (int width, int height)
     {
