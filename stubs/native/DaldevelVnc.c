@@ -14,6 +14,8 @@
  *   callback is kept but never called; X509 credentials are not offered.
  * - Disconnect frees the rfbClient but keeps the small context, so that a late call on it
  *   (Cancel, a request, input) does nothing instead of touching freed memory.
+ * - RFB cut text is Latin-1 and VNCSession's text UTF-8: each is turned into the other, and a
+ *   character outside Latin-1 becomes '?'.
  */
 #include <rfb/rfbclient.h>
 #include <pthread.h>
@@ -104,8 +106,22 @@ static void GotXCutText(rfbClient *client, const char *text, int length)
 {
     Context *ctx = of(client);
     ServerClipboardCallback cb = ctx->mode == MODE_ARD ? ctx->onArdClipboard : ctx->onCutText;
+    char *utf8 = malloc(2 * length + 1), *p = utf8;
+    for (int i = 0; i < length; i++)
+    {
+        unsigned char c = text[i];
+        if (c < 0x80)
+            *p++ = c;
+        else
+        {
+            *p++ = 0xC0 | c >> 6;
+            *p++ = 0x80 | (c & 0x3F);
+        }
+    }
+    *p = 0;
     if (cb)
-        cb(ctx, text, length);
+        cb(ctx, utf8, length);
+    free(utf8);
 }
 
 static char *GetPassword(rfbClient *client)
@@ -310,8 +326,19 @@ void SendMouseInput(Context *ctx, uint8_t mask, uint16_t x, uint16_t y)
 
 void SendClipboard(Context *ctx, const char *text, int length)
 {
+    char *latin1 = malloc(strlen(text) + 1), *p = latin1;
+    for (const unsigned char *s = (const unsigned char *)text; *s;)
+    {
+        unsigned int c = *s++;
+        int more = c >= 0xF0 ? 3 : c >= 0xE0 ? 2 : c >= 0xC0 ? 1 : 0;
+        c &= 0x7F >> (more ? more + 1 : 0);
+        for (; more && (*s & 0xC0) == 0x80; more--)
+            c = c << 6 | (*s++ & 0x3F);
+        *p++ = c <= 0xFF ? c : '?';
+    }
     pthread_mutex_lock(&ctx->lock);
     if (ctx->connected)
-        SendClientCutText(ctx->client, (char *)text, (int)strlen(text));
+        SendClientCutText(ctx->client, latin1, (int)(p - latin1));
     pthread_mutex_unlock(&ctx->lock);
+    free(latin1);
 }

@@ -50,11 +50,11 @@ namespace Daldevel.Tests
         }
 
         /// <summary>
-        /// The X server's cut text, as xprop shows it, or sets it when text is given.
+        /// The X server's cut text, as xprop shows it, or sets it, in Latin-1 bytes, when text is given.
         /// </summary>
         public string CutText(string text = null)
         {
-            var set = text == null ? "" : $"-format CUT_BUFFER0 8s -set CUT_BUFFER0 \"{text}\"";
+            var set = text == null ? "" : $"-format CUT_BUFFER0 8c -set CUT_BUFFER0 {string.Join(",", System.Text.Encoding.Latin1.GetBytes(text))}";
             using var xprop = Process.Start(new ProcessStartInfo("xprop", $"-display {Display} -root {set} CUT_BUFFER0") { RedirectStandardOutput = true });
             return xprop.StandardOutput.ReadToEnd().Trim();
         }
@@ -196,9 +196,13 @@ namespace Daldevel.Tests
             server.CutText("again");
             WaitFor(() => received.Contains("again"), "the server's cut text again");
             Assert.Equal(new[] { "from the server", "again" }, received);
+            server.CutText("caf\u00e9");
+            WaitFor(() => received.Contains("caf\u00e9"), "the server's Latin-1 cut text");
 
             session.SendClipboard("from the client");
             WaitFor(() => server.CutText() == "CUT_BUFFER0(STRING) = \"from the client\"", "the client's cut text");
+            session.SendClipboard("caf\u00e9");
+            WaitFor(() => server.CutText() == "CUT_BUFFER0(STRING) = \"caf\\351\"", "the client's cut text in Latin-1");
             session.Disconnect();
         }
 
