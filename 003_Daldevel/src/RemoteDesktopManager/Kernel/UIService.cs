@@ -78,7 +78,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.Title = MessageType.Warning.ToString();
                 dialog.AddButton("Retry", ResponseType.Accept);
                 var response = (ResponseType)dialog.Run();
-                dialog.Destroy();
                 return response == ResponseType.Accept;
             }, false, false);
         }
@@ -112,7 +111,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(new ScrolledWindow { view }, true, true, 0);
                 dialog.ShowAll();
                 dialog.Run();
-                dialog.Destroy();
             });
         }
 
@@ -133,7 +131,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                     + $"Valid from {certificate.NotBefore} to {certificate.NotAfter}\nThumbprint: {certificate.Thumbprint}\n\n{status}"), true, true, 12);
                 dialog.ShowAll();
                 var response = (ResponseType)dialog.Run();
-                dialog.Destroy();
                 return response == ResponseType.Ok ? DialogResult.OK : response == ResponseType.Yes ? DialogResult.Yes : DialogResult.Cancel;
             }, false, false);
         }
@@ -149,7 +146,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 using var dialog = new MessageDialog(null, DialogFlags.Modal, type, buttons, false, "{0}", message ?? string.Empty);
                 dialog.Title = type.ToString();
                 var response = (ResponseType)dialog.Run();
-                dialog.Destroy();
                 return response switch
                 {
                     ResponseType.Ok => DialogResult.OK,
