@@ -124,7 +124,7 @@ namespace Daldevel.Tests
         [Fact]
         public void Web_StartsTheBrowserFoundOnPathWithTheUrl()
         {
-            OnPath("firefox", $"echo \"$@\" > {dir}/args");
+            OnPath("firefox", $"echo \"$@\" > {dir}/t; mv {dir}/t {dir}/args");
             OptionManager.Options.DefaultWebBrowserApplication = WebBrowserApplication.Firefox;
 
             Assert.True(Quick("WEB", "intranet.test/wiki"));
