@@ -34,6 +34,10 @@ namespace Daldevel.Tests
         public void InstalledCertificateIsFoundWithoutItsKeyUntilDeleted()
         {
             var certificate = MakeCertificate();
+            CertificateManager.InstallCertificate(certificate, StoreName.TrustedPeople, StoreLocation.CurrentUser);
+            Assert.NotNull(CertificateManager.FindCertificate(certificate.Thumbprint, StoreName.TrustedPeople, StoreLocation.CurrentUser));
+            Assert.Null(Find(certificate));
+            CertificateManager.DeleteCertificate(certificate.Thumbprint, StoreName.TrustedPeople, StoreLocation.CurrentUser);
             var installed = CertificateManager.InstallCertificate(certificate, StoreName.My, StoreLocation.CurrentUser);
             try
             {

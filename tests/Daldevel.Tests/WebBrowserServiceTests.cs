@@ -96,6 +96,7 @@ namespace Daldevel.Tests
             Assert.Equal("http://u:p@h:8080/a?b=1", service.InsertBasicAuthentication("http://h:8080/a?b=1", "u", null, "p", false));
             Assert.Equal("http://h/", service.InsertBasicAuthentication("http://h/", "", null, "p", false));
             Assert.Equal("no url", service.InsertBasicAuthentication("no url", "u", null, "p", false));
+            Assert.Equal("http://d%5Cu:p%40%3A@h/a", service.InsertBasicAuthentication("http://h/a", "u", "d", "p@:", true));
         }
 
         [Fact]

@@ -18,8 +18,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
     public static class CertificateManager
     {
         /// <summary>
-        /// Keys are thumbprint strings alone, without store name or location. Only hits are stored,
-        /// so a miss reopens the store on the next call.
+        /// Keys are the thumbprint with its store name and location. Only hits are stored, so a miss
+        /// reopens the store on the next call.
         /// </summary>
         private static readonly Hashtable certificateCache = new Hashtable();
 
@@ -54,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         return;
 
                     certificateStore.Remove(certs[0]);
-                    certificateCache.Remove(thumbprint);
+                    certificateCache.Remove((thumbprint, storeName, storeLocation));
                 }
                 catch
                 {
@@ -70,9 +70,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             lock (certificateCache)
             {
-                if (certificateCache.ContainsKey(thumbprint))
+                var key = (thumbprint, storeName, storeLocation);
+                if (certificateCache.ContainsKey(key))
                 {
-                    return certificateCache[thumbprint] as X509Certificate2;
+                    return certificateCache[key] as X509Certificate2;
                 }
 
                 using var certificateStore = new X509Store(storeName, storeLocation);
@@ -86,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                     if (certs.Count > 0)
                     {
-                        certificateCache[thumbprint] = certs[0];
+                        certificateCache[key] = certs[0];
                         return certs[0];
                     }
                 }

@@ -214,7 +214,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             if (string.IsNullOrEmpty(value))
             {
-                UIService.ShowMessage(MsgResources.NothingToCopyToTtheClipboard);
+                if (showEmptyMessage)
+                    UIService.ShowMessage(MsgResources.NothingToCopyToTtheClipboard);
                 return false;
             }
 
@@ -232,7 +233,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             if (ArrayUtils.IsNullOrEmpty(properties) || string.IsNullOrEmpty(properties[0].value))
             {
-                UIService.ShowMessage(MsgResources.NothingToCopyToTtheClipboard);
+                if (showEmptyMessage)
+                    UIService.ShowMessage(MsgResources.NothingToCopyToTtheClipboard);
                 return false;
             }
 

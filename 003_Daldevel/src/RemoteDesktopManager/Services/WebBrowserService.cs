@@ -65,6 +65,13 @@ namespace Daldevel.RemoteDesktopManager.Services
                 LogManager.LogError(ex);
                 return url;
             }
+            if (!string.IsNullOrEmpty(domain))
+                userName = domain + "\\" + userName;
+            if (urlEncode)
+            {
+                userName = Uri.EscapeDataString(userName);
+                password = Uri.EscapeDataString(password);
+            }
             var result = $"{uri.Scheme}://{userName}:{password}@{uri.Authority}{uri.PathAndQuery}{uri.Fragment}";
             return result;
         }
@@ -294,7 +301,10 @@ namespace Daldevel.RemoteDesktopManager.Services
                 // Without a Connection the browser still starts, but no ConnectionResult is built,
                 // so the url-only overloads always return null.
                 if (connection == null)
+                {
+                    process?.Dispose();
                     return null;
+                }
                 return new ConnectionResult(ConnectionType.Web, connection, openConnectionMode, process, (IBusinessSessionRecordingParameters)BusinessSessionRecordingParameters.Get());
             }
             catch (Exception ex)
