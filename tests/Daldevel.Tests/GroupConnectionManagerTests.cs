@@ -138,6 +138,10 @@ namespace Daldevel.Tests
             Assert.Equal(("A;C", "A"), (saved["two"].Single().Group, saved["two"].Single().GroupMain));
             Assert.Equal(["C", "C", "C\\D", "C\\D"], new[] { "p", "s", "D", "d" }.Select(n => saved[n].Single().Group));
             Assert.Equal(saved["p"].Single().IDString, saved["s"].Single().ParentID);
+
+            Select(n => Tag(n) == "s");
+            ThreadManager.Invoke(() => GroupConnectionManager.MoveConnections(ds, UIService.FrmMain.CurrentAllConnectionTree, "A", ds.Engine.Connections.Where(c => c.Name == "s").ToArray(), []));
+            Assert.Equal(("A", null), (Saved(ds)["s"].Single().Group, Saved(ds)["s"].Single().ParentID));
         }
 
         [Fact]

@@ -794,7 +794,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 return string.Empty;
             }
-            return ((Client.ITagNode)node?.ParentNode)?.Tag;
+            return grandParentTag;
         }
 
         #region Private
