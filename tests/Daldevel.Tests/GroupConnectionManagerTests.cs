@@ -66,10 +66,10 @@ namespace Daldevel.Tests
         [Fact]
         public void MoveAndCopyFolder()
         {
-            var ds = Open("Group|A|A", "RDPConfigured|e1|A", "Group|S|A\\S", "SSHShell|e2|A\\S", "Group|B|B");
-            GroupConnectionManager.MoveConnections(ds, null, "B", [], ["A"]);
+            var ds = Open("Group|A|A", "RDPConfigured|e1|A", "Group|S|A\\S", "SSHShell|e2|A\\S", "Group|B|B", "Group|AB|AB");
+            GroupConnectionManager.MoveConnections(ds, null, "B", [], ["A", "AB"]);
             var saved = Saved(ds);
-            Assert.Equal(["B\\A", "B\\A\\S", "B\\A", "B\\A\\S", "B"], new[] { "A", "S", "e1", "e2", "B" }.Select(n => saved[n].Single().Group));
+            Assert.Equal(["B\\A", "B\\A\\S", "B\\A", "B\\A\\S", "B", "B\\AB"], new[] { "A", "S", "e1", "e2", "B", "AB" }.Select(n => saved[n].Single().Group));
 
             GroupConnectionManager.MoveConnections(ds, null, "", [], ["B\\A"], copy: true);
             saved = Saved(ds);

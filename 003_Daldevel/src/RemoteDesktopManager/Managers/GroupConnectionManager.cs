@@ -272,7 +272,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if(group == newGroup)
                     continue;   //anti recursion, do not move into it's own group
-                if(groupsToMove.Any(x => group.StartsWith(x.Group)))
+                if(groupsToMove.Any(x => (group + "\\").StartsWith(x.Group + "\\")))
                     continue;  //group is a subgroup of an existing group moved
 
                 // True when destination lies strictly below movedFolder, compared segment by
