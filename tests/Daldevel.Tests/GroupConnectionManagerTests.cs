@@ -182,6 +182,8 @@ namespace Daldevel.Tests
             Assert.Equal(["S"], GroupConnectionManager.GetGroupConnectionsInGroup("A").Select(c => c.Name));
             Assert.Equal(["K", "K\\L"], GroupConnectionManager.GetCredentialGroupList(ds.Engine, all).Select(c => c.GroupMain));
             Assert.Equal(["T"], GroupConnectionManager.GetSessionToolGroupList(ds.Engine, all).Select(c => c.GroupMain));
+            all[0].GroupDetails.IsSessionToolOnly = true;
+            Assert.Equal(["A", "T"], GroupConnectionManager.GetSessionToolGroupList(ds.Engine, all).Select(c => c.GroupMain));
             var levels = GroupConnectionManager.SplitInGroupConnections(ds.Engine, "A\\S\\Z", false);
             Assert.Equal([all[0], all[1]], levels.Take(2));
             Assert.Equal("Z", levels[2].Name);

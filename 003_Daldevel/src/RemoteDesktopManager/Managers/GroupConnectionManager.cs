@@ -237,7 +237,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     if (!conn.GroupDetails.IsSessionToolOnly)
                         continue;
                 }
-                else if (!tlb.ContainsKey(conn.GroupMain))
+                if (conn.GroupMain != null && !tlb.ContainsKey(conn.GroupMain))
                 {
                     engine.SplitGroup(conn.GroupMain, tlb, htIndexer, l);
                 }
