@@ -85,6 +85,17 @@ namespace Daldevel.Tests
         }
 
         [Fact]
+        public void TypesAStoredPasswordWithParenthesisAndPercentAsText()
+        {
+            var connection = new Connection { ConnectionType = ConnectionType.RDPConfigured, HostPassword = "pa(ss%" };
+            var (window, first, _) = ShowWindow("Macro password");
+            SendKeyManager.Send("$PASSWORD$.", 300, 50, connection, true);
+            WaitFor(() => first.Text.EndsWith("."));
+            Assert.Equal("pa(ss%.", Text(first));
+            Close(window);
+        }
+
+        [Fact]
         public void WindowTagFocusesThatWindowAndLoneBraceIsTyped()
         {
             var (beta, betaEntry, _) = ShowWindow("Macro Beta");

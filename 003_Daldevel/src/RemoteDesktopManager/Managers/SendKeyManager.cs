@@ -83,14 +83,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (includePassword && sequence.Contains("$PASSWORD$"))
             {
                 var password = credentials != null ? credentials.Password : ConnectionManager.ExtractPassword(connection, CredentialResolveMode.PasswordForMouseAndKeyboard, false);
-                sequence = sequence.Replace("$PASSWORD$", password);
+                // Typed as keys, its "%", "(" and ")" are escaped; a terminal takes it as written.
+                sequence = sequence.Replace("$PASSWORD$", isTerminalScriptSupported ? password : ReplacePasswordChars(password));
             }
             
             // Unlike $PASSWORD$, this token is replaced whether or not includePassword is set.
             if(sequence.Contains("$MACRO_PASSWORD$") && connection != null)
             {
                 var clearPass = connection.Events.AfterConnectionTypingMacroPassword;
-                sequence = sequence.Replace("$MACRO_PASSWORD$", clearPass);
+                sequence = sequence.Replace("$MACRO_PASSWORD$", isTerminalScriptSupported ? clearPass : ReplacePasswordChars(clearPass));
             }
 
             // Variables are expanded after the fixed tokens, with the same password flag.
