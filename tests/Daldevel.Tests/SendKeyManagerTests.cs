@@ -96,6 +96,17 @@ namespace Daldevel.Tests
         }
 
         [Fact]
+        public void SendKeysBlockSendsItsKeys()
+        {
+            var connection = new Connection { ConnectionType = ConnectionType.RDPConfigured };
+            var (window, first, _) = ShowWindow("Macro block");
+            SendKeyManager.Send("ab{SENDKEYS}{BACKSPACE}{ENDSENDKEYS}.", 300, 50, connection, false);
+            WaitFor(() => first.Text.EndsWith("."));
+            Assert.Equal("a.", Text(first));
+            Close(window);
+        }
+
+        [Fact]
         public void WindowTagFocusesThatWindowAndLoneBraceIsTyped()
         {
             var (beta, betaEntry, _) = ShowWindow("Macro Beta");

@@ -391,7 +391,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         {
                             ThreadManager.Invoke(delegate
                             {
-                                System.Windows.Forms.SendKeys.Send(commandValue);
+                                // A {SENDKEYS} block is sent without its tags.
+                                System.Windows.Forms.SendKeys.Send(Regex.Replace(commandValue, @"\{(END)?SENDKEYS\}", string.Empty, RegexOptions.IgnoreCase));
                             });
                         }
                         else
