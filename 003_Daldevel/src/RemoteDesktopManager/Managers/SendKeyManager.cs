@@ -764,9 +764,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 // "{WINDOW:Notepad}" has length 16, and Substring(8, 7) gives "Notepad".
                 string title = commandValue.Trim().Substring(8, commandValue.Length - 9).Trim();
                 int[] handles = WindowManager.FindWindowsByTitle(title);
-                // Asks whether to retry for as long as no window matches; declining leaves focus
-                // unchanged and the macro continues.
-                if (handles.IsEmpty())
+                // Asks whether to retry for as long as no window with a positive handle matches;
+                // declining leaves focus unchanged and the macro continues.
+                if (!handles.Any(h => h > 0))
                 {
                     if (UIService.ShowRetryMessage(string.Format(Properties.MsgResources.UnableToFindAWindowContainingTheTitleX, title)))
                     {
