@@ -225,10 +225,10 @@ namespace Daldevel.NativeSessions
             if (selection > -1)
             {
                 // The default displayInfo has numberOfDisplays 0 and a null displays array, so the
-                // first choice compares against 0x0. It is therefore flagged as a resize unless
-                // the display reports a zero size.
-                int prevWidth = session.displayInfo.numberOfDisplays is 0 ? 0 : session.displayInfo.displays[session.currentScreenIndex].Width;
-                int prevHeight = session.displayInfo.numberOfDisplays is 0 ? 0 : session.displayInfo.displays[session.currentScreenIndex].Height;
+                // first choice, like a choice after none, compares against 0x0. It is therefore
+                // flagged as a resize unless the display reports a zero size.
+                int prevWidth = session.displayInfo.numberOfDisplays is 0 || session.currentScreenIndex < 0 ? 0 : session.displayInfo.displays[session.currentScreenIndex].Width;
+                int prevHeight = session.displayInfo.numberOfDisplays is 0 || session.currentScreenIndex < 0 ? 0 : session.displayInfo.displays[session.currentScreenIndex].Height;
                 Display2 selectionDisplay = displayInfo2Struct.displays[selection];
                 if (prevWidth != selectionDisplay.Width || prevHeight != selectionDisplay.Height)
                     session.resolutionChanged = true;

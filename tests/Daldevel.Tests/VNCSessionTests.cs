@@ -153,6 +153,24 @@ namespace Daldevel.Tests
         }
 
         [Fact]
+        public void ArdFollowsAResizeAfterNoDisplayWasChosen()
+        {
+            var choices = new Queue<int>(new[] { -1 });
+            var session = Open(server.Port, s => s.Configuration.IsAppleRemoteDesktop = true);
+            session.SelectDisplay = (info, current) => choices.Count > 0 ? choices.Dequeue() : 0;
+            var size = 0;
+            session.DesktopSizeChanged = (w, h) => size = w * h;
+            Assert.Equal(0, session.Connect());
+            session.StartUpdateProcess();
+
+            Clip("200x150");
+            WaitFor(() => size == 200 * 150 && session.MemoryBuffer.Size == 200 * 150 * 4, "the smaller screen");
+            Clip("320x240");
+            WaitFor(() => session.Width == 320, "the whole screen again");
+            session.Disconnect();
+        }
+
+        [Fact]
         public void InputReachesTheServerExceptInViewOnly()
         {
             var session = Open(server.Port, s => s.Configuration.ViewOnly = true);
