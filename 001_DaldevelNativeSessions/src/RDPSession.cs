@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using Daldevel.RemoteDesktopManager;
@@ -18,7 +19,7 @@ namespace Daldevel.NativeSessions
         /// A session is in this map from just before the native Connect until the update loop ends.
         /// It is also removed when Connect fails.
         /// </summary>
-        private static readonly Dictionary<nint, RDPSession> SessionsByContext;
+        private static readonly ConcurrentDictionary<nint, RDPSession> SessionsByContext;
 
         private delegate void RegionCallback(nint context, int x, int y, int width, int height);
         private delegate void SizeCallback(nint context, int width, int height);
@@ -79,7 +80,7 @@ namespace Daldevel.NativeSessions
         /// </summary>
         static RDPSession()
         {
-            SessionsByContext = new Dictionary<nint, RDPSession>();
+            SessionsByContext = new ConcurrentDictionary<nint, RDPSession>();
             LibraryManager.Load(NativeLibrary);
         }
 
@@ -103,7 +104,7 @@ namespace Daldevel.NativeSessions
 
             if (error != 0)
             {
-                SessionsByContext.Remove(Context);
+                SessionsByContext.TryRemove(Context, out _);
                 DaldevelFreeRDP_Disconnect(Context);
                 DaldevelFreeRDP_Free(Context);
                 Context = IntPtr.Zero;
@@ -362,7 +363,7 @@ namespace Daldevel.NativeSessions
 
             session.IsRunning = false;
             DaldevelFreeRDP_Disconnect(context);
-            SessionsByContext.Remove(context);
+            SessionsByContext.TryRemove(context, out _);
             DaldevelFreeRDP_Free(context);
             session.Context = IntPtr.Zero;
             session.MemoryBuffer?.Dispose();

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 using Daldevel.Vnc;
 using Daldevel.Vnc.Native;
@@ -20,7 +21,7 @@ namespace Daldevel.NativeSessions
         /// A session is in this map from just before the native Connect until the update loop ends.
         /// It is also removed when Connect fails.
         /// </summary>
-        private static readonly Dictionary<nint, VNCSession> SessionsByContext;
+        private static readonly ConcurrentDictionary<nint, VNCSession> SessionsByContext;
         /// <summary>
         /// Delegates passed to native code are kept in fields so the garbage collector does not
         /// reclaim them while native code still holds their function pointers.
@@ -56,7 +57,7 @@ namespace Daldevel.NativeSessions
         static VNCSession()
         {
             NativeLibrary = "libDaldevelVnc.so";
-            SessionsByContext = new Dictionary<nint, VNCSession>();
+            SessionsByContext = new ConcurrentDictionary<nint, VNCSession>();
             LibraryManager.Load(NativeLibrary);
         }
 
@@ -107,12 +108,12 @@ namespace Daldevel.NativeSessions
 
             // Registered before the native Connect so that any callback raised while Connect runs
             // can find this session.
-            SessionsByContext.Add(Context, this);
+            SessionsByContext.TryAdd(Context, this);
 
             // On failure the entry is removed again and -1 is returned. Success returns 0.
             if (NativeVnc.Connect(Context) < 0)
             {
-                SessionsByContext.Remove(Context);
+                SessionsByContext.TryRemove(Context, out _);
                 NativeVnc.Disconnect(Context);
                 return -1;
             }
@@ -356,7 +357,7 @@ namespace Daldevel.NativeSessions
             }
 
             if (SessionsByContext.ContainsKey(Context))
-                SessionsByContext.Remove(Context);
+                SessionsByContext.TryRemove(Context, out _);
 
             // Errors from the native disconnect are ignored so the buffer is still disposed.
             try
