@@ -290,8 +290,8 @@ namespace Daldevel.NativeSessions
         }
 
         /// <summary>
-        /// Plain VNC resize: reallocates the buffer at the new server size, then notifies
-        /// DesktopSizeChanged.
+        /// Plain VNC resize: disposes the buffer, under the lock the update loop holds while this
+        /// runs, reallocates it at the new server size, then notifies DesktopSizeChanged.
         /// </summary>
         private static void VncDisplayChangeCallback(nint context, nint updateRect)
         {
@@ -302,6 +302,7 @@ namespace Daldevel.NativeSessions
             session.Width = (int)Daldevel.Vnc.Native.NativeVnc.GetServerWidth(session.Context);
             session.Height = (int)Daldevel.Vnc.Native.NativeVnc.GetServerHeight(session.Context);
 
+            session.MemoryBuffer?.Dispose();
             session.MemoryBuffer = UnmanagedMemoryBuffer.NewInstance(session.Width * session.Height * 4);
 
             session.DesktopSizeChanged?.Invoke(session.Width, session.Height);
@@ -351,7 +352,12 @@ namespace Daldevel.NativeSessions
                     session.resolutionChanged = false;
                     session.Width = (int)Daldevel.Vnc.Native.NativeVnc.GetServerWidth(session.Context);
                     session.Height = (int)Daldevel.Vnc.Native.NativeVnc.GetServerHeight(session.Context);
+                    IMemoryBuffer old = session.MemoryBuffer;
                     session.MemoryBuffer = UnmanagedMemoryBuffer.NewInstance(session.Width * session.Height * 4);
+                    lock (old.Lock)
+                    {
+                        old.Dispose();
+                    }
                     session.DesktopSizeChanged?.Invoke(session.Width, session.Height);
                 }
             }
