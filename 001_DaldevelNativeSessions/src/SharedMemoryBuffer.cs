@@ -136,6 +136,7 @@ namespace Daldevel.NativeSessions
             if (Handle != IntPtr.Zero)
             {
                 munmap(Handle, (ulong)Size);
+                Handle = IntPtr.Zero;
                 Size = 0;
             }
 
