@@ -372,7 +372,14 @@ namespace Daldevel.NativeSessions
             }
             catch { }
 
-            session.MemoryBuffer?.Dispose();
+            // Under the buffer's lock, so that a reader holding it finishes first.
+            if (session.MemoryBuffer != null)
+            {
+                lock (session.MemoryBuffer.Lock)
+                {
+                    session.MemoryBuffer.Dispose();
+                }
+            }
         }
     }
 }
