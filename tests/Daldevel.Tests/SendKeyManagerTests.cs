@@ -85,25 +85,17 @@ namespace Daldevel.Tests
         }
 
         [Fact]
-        public void TypesAStoredPasswordWithParenthesisAndPercentAsText()
+        public void TypesPasswordSignsAsTextAndSendKeysBlockWithoutItsTags()
         {
             var connection = new Connection { ConnectionType = ConnectionType.RDPConfigured, HostPassword = "pa(ss%" };
-            var (window, first, _) = ShowWindow("Macro password");
-            SendKeyManager.Send("$PASSWORD$.", 300, 50, connection, true);
-            WaitFor(() => first.Text.EndsWith("."));
-            Assert.Equal("pa(ss%.", Text(first));
-            Close(window);
-        }
-
-        [Fact]
-        public void SendKeysBlockSendsItsKeys()
-        {
-            var connection = new Connection { ConnectionType = ConnectionType.RDPConfigured };
-            var (window, first, _) = ShowWindow("Macro block");
-            SendKeyManager.Send("ab{SENDKEYS}{BACKSPACE}{ENDSENDKEYS}.", 300, 50, connection, false);
-            WaitFor(() => first.Text.EndsWith("."));
-            Assert.Equal("a.", Text(first));
-            Close(window);
+            foreach (var (macro, includePassword, expected) in new[] { ("$PASSWORD$.", true, "pa(ss%."), ("ab{SENDKEYS}{BACKSPACE}{ENDSENDKEYS}.", false, "a.") })
+            {
+                var (window, first, _) = ShowWindow("Macro text");
+                SendKeyManager.Send(macro, 300, 50, connection, includePassword);
+                WaitFor(() => first.Text.EndsWith("."));
+                Assert.Equal(expected, Text(first));
+                Close(window);
+            }
         }
 
         [Fact]
