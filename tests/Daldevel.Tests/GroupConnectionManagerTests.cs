@@ -27,7 +27,7 @@ namespace Daldevel.Tests
         public void Dispose()
         {
             ConnectionManager.DataSource = original;
-            ThreadManager.Invoke(() => UIService.FrmMain?.Destroy());
+            ThreadManager.Invoke(() => UIService.FrmMain?.Dispose());
             UIService.FrmMain = null;
         }
 

@@ -218,7 +218,7 @@ namespace Daldevel.Tests
             });
             var output = OnGtk(() => (Gtk.TextView)((Gtk.ScrolledWindow)box.Children[0]).Child);
             WaitFor(() => OnGtk(() => output.Buffer.Text.Contains("ok-42")), "the remote shell's answer");
-            OnGtk(box.Toplevel.Destroy);
+            OnGtk(box.Toplevel.Dispose);
         }
     }
 }

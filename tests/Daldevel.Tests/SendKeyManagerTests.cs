@@ -51,7 +51,7 @@ namespace Daldevel.Tests
 
         private static string Text(Gtk.Entry entry) => ThreadManager.InvokeAndReturn(() => entry.Text, false, false);
 
-        private static void Close(Gtk.Window window) => ThreadManager.Invoke(window.Destroy);
+        private static void Close(Gtk.Window window) => ThreadManager.Invoke(window.Dispose);
 
         [Fact]
         public void TypesTheSameKeysWithAndWithoutConnection()

@@ -52,7 +52,7 @@ namespace Daldevel.Tests
                     notebook.CurrentPage = page;
                     engines.Add(EngineCurrencyManager.CurrentUIEngine);
                 }
-                frm.Destroy();
+                frm.Dispose();
                 return (shown, count, engines);
             });
 
@@ -70,7 +70,7 @@ namespace Daldevel.Tests
             Assert.Equal("host", OptionManager.LoadOptions().QuickConnect.Last());
 
             LayoutManager.SaveLayout(new FrmMainLayout { Width = 500, Height = 300 });
-            Assert.Equal((500, 300), OnGtk(() => { var frm = new FrmMain(); var size = (frm.DefaultWidth, frm.DefaultHeight); frm.Destroy(); return size; }));
+            Assert.Equal((500, 300), OnGtk(() => { var frm = new FrmMain(); var size = (frm.DefaultWidth, frm.DefaultHeight); frm.Dispose(); return size; }));
             File.Copy(FileManager.CurrentOptionFileName, FileManager.CurrentOptionLayoutFileName, true);
             Assert.Null(LayoutManager.LoadLayout<FrmMainLayout>());
             File.Delete(FileManager.CurrentOptionLayoutFileName);
