@@ -1,7 +1,7 @@
 namespace Daldevel.NativeSessions
 {
     /// <summary>
-    /// VNCSession holds Lock while native code draws into the memory at Handle.
+    /// VNCSession holds Lock while native code draws into the memory at Handle; Dispose takes it too.
     /// </summary>
     public interface IMemoryBuffer
     {

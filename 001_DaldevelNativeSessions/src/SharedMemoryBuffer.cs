@@ -129,20 +129,24 @@ namespace Daldevel.NativeSessions
 
         /// <summary>
         /// Unlinking removes only the name. Mappings already held by other processes stay valid
-        /// until they unmap. The unlink result is ignored.
+        /// until they unmap. The unlink result is ignored. Runs under Lock, so that a reader holding
+        /// it finishes first.
         /// </summary>
         public void Dispose()
         {
-            if (Handle != IntPtr.Zero)
+            lock (Lock)
             {
-                munmap(Handle, (ulong)Size);
-                Handle = IntPtr.Zero;
-                Size = 0;
-            }
+                if (Handle != IntPtr.Zero)
+                {
+                    munmap(Handle, (ulong)Size);
+                    Handle = IntPtr.Zero;
+                    Size = 0;
+                }
 
-            if (unlink)
-            {
-                DestroySharedBuffer(Name);
+                if (unlink)
+                {
+                    DestroySharedBuffer(Name);
+                }
             }
         }
 

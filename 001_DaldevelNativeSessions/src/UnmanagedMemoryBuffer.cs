@@ -20,16 +20,19 @@ namespace Daldevel.NativeSessions
 
         /// <summary>
         /// Handle is reset to zero, so a second Dispose returns early and does not free the memory
-        /// twice.
+        /// twice. Runs under Lock, so that a reader holding it finishes first.
         /// </summary>
         public void Dispose()
         {
-            if (Handle == IntPtr.Zero)
-                return;
+            lock (Lock)
+            {
+                if (Handle == IntPtr.Zero)
+                    return;
 
-            Marshal.FreeHGlobal(Handle);
-            Handle = IntPtr.Zero;
-            Size = 0;
+                Marshal.FreeHGlobal(Handle);
+                Handle = IntPtr.Zero;
+                Size = 0;
+            }
         }
 
         public static IMemoryBuffer NewInstance(int size)

@@ -354,16 +354,12 @@ namespace Daldevel.NativeSessions
                     session.Height = (int)Daldevel.Vnc.Native.NativeVnc.GetServerHeight(session.Context);
                     IMemoryBuffer old = session.MemoryBuffer;
                     session.MemoryBuffer = UnmanagedMemoryBuffer.NewInstance(session.Width * session.Height * 4);
-                    lock (old.Lock)
-                    {
-                        old.Dispose();
-                    }
+                    old.Dispose();
                     session.DesktopSizeChanged?.Invoke(session.Width, session.Height);
                 }
             }
 
-            if (SessionsByContext.ContainsKey(Context))
-                SessionsByContext.TryRemove(Context, out _);
+            SessionsByContext.TryRemove(Context, out _);
 
             // Errors from the native disconnect are ignored so the buffer is still disposed.
             try
@@ -372,14 +368,7 @@ namespace Daldevel.NativeSessions
             }
             catch { }
 
-            // Under the buffer's lock, so that a reader holding it finishes first.
-            if (session.MemoryBuffer != null)
-            {
-                lock (session.MemoryBuffer.Lock)
-                {
-                    session.MemoryBuffer.Dispose();
-                }
-            }
+            session.MemoryBuffer?.Dispose();
         }
     }
 }

@@ -220,13 +220,7 @@ public class RDPSandbox : IProxyCallbackHandler
         Width = width;
         Height = height;
         MemoryBuffer = SharedMemoryBuffer.NewInstanceRead (ContainerID, width * height * 4);
-        if (old != null)
-        {
-            lock (old.Lock)
-            {
-                old.Dispose ();
-            }
-        }
+        old?.Dispose ();
     }
 
     /// <summary>
