@@ -14,10 +14,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static extern nint g_main_context_default();
 
         [DllImport(GLIB)]
-        private static extern bool g_main_context_acquire(nint context);
+        internal static extern bool g_main_context_acquire(nint context);
 
         [DllImport(GLIB)]
-        private static extern void g_main_context_release(nint context);
+        internal static extern void g_main_context_release(nint context);
 
         /// <summary>
         /// Runs the action on the GTK thread. Unless asynchronous, waits for it to end and throws

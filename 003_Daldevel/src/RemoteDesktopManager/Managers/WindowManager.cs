@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -8,12 +7,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// </summary>
     public static class WindowManager
     {
-        [DllImport("libglib-2.0.so.0")]
-        private static extern bool g_main_context_acquire(nint context);
-
-        [DllImport("libglib-2.0.so.0")]
-        private static extern void g_main_context_release(nint context);
-
         /// <summary>
         /// Gives the window the keyboard focus and raises it.
         /// </summary>
@@ -75,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             // On the GTK thread, the loop keeps running while xdotool types, so that this
             // program's own windows read each key with the keymap that xdotool set for it.
-            if (g_main_context_acquire(0))
+            if (ThreadManager.g_main_context_acquire(0))
             {
                 var waiting = true;
                 GLib.Timeout.Add(5, () => waiting);
@@ -86,7 +79,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 waiting = false;
 
-                g_main_context_release(0);
+                ThreadManager.g_main_context_release(0);
             }
 
             process.WaitForExit();
