@@ -119,6 +119,12 @@ namespace Daldevel.Tests
             ticked.WaitOne(3000);
             Assert.Equal("t1", Xclip());
             ticked.WaitOne(3000);
+            Assert.Equal("", Xclip());
+
+            OnGtk(() => ClipboardManager.Copy("t2", true, false, ClipboardCopyMethod.Secure));
+            ticked.WaitOne(3000);
+            ticked.WaitOne(3000);
+            ticked.WaitOne(3000);
             Daldevel.RemoteDesktopManager.Services.Application.Tick -= onTick;
             Assert.Equal("", Xclip());
         }
