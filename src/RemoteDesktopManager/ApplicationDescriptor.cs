@@ -322,7 +322,7 @@ namespace Daldevel.RemoteDesktopManager
         public virtual string[] DefaultFilter
         {
             // Returns a new array on each call, so changing it affects no other caller.
-            get { return new[] { "rdm" }; }
+            get { return new[] { RDM_FILTER }; }
         }
 
         public virtual string[] ImportFilter

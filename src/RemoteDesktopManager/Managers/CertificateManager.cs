@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool IsCertificateHasPrivateKey(string thumbprint)
         {
-            if (string.IsNullOrEmpty(thumbprint) || string.IsNullOrEmpty(thumbprint))
+            if (string.IsNullOrEmpty(thumbprint))
             {
                 return false;
             }
@@ -142,7 +142,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool IsValidateCertificate(string thumbprint, StoreName storeName, StoreLocation storeLocation)
         {
-            if (string.IsNullOrEmpty(thumbprint) || string.IsNullOrEmpty(thumbprint))
+            if (string.IsNullOrEmpty(thumbprint))
             {
                 return false;
             }
