@@ -220,7 +220,7 @@ namespace Daldevel.NativeSessions
                 return 0;
 
             var session = SessionsByContext[context];
-            var displayInfo2Struct = (DisplayInfo2)Marshal.PtrToStructure(displayInfo2, typeof(DisplayInfo2));
+            var displayInfo2Struct = Marshal.PtrToStructure<DisplayInfo2>(displayInfo2);
             var selection = session.SelectDisplay?.Invoke(displayInfo2Struct, session.currentScreenIndex) ?? 0;
 
             if (selection > -1)

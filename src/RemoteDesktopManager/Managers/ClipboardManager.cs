@@ -31,12 +31,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static readonly Queue<string> ClipboardData = new Queue<string>();
 
-        public static bool CanPaste => ThreadManager.InvokeAndReturn(() =>
-        {
-            var clip = GetClipboard();
-            var text = clip?.WaitIsTextAvailable() ?? false;
-            return text;
-        }, false, false);
+        public static bool CanPaste => ThreadManager.InvokeAndReturn(() => GetClipboard()?.WaitIsTextAvailable() ?? false, false, false);
 
         /// <summary>
         /// Subscribes the owner-change listener and the tick handler once per process. No clear is

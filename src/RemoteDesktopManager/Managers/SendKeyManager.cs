@@ -437,9 +437,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             // The capturing group keeps the tags in the result, and the lazy match stops at the
             // first "}". "a{WINDOW:Notepad}b" gives "a", "{WINDOW:Notepad}", "b"; empty pieces
             // from adjacent tags are removed.
-            string[] commands = Regex.Split(command, @"({WINDOW:.*?})", RegexOptions.IgnoreCase).Where(str => !string.IsNullOrEmpty(str)).ToArray();
-
-            return commands;
+            return Regex.Split(command, @"({WINDOW:.*?})", RegexOptions.IgnoreCase).Where(str => !string.IsNullOrEmpty(str)).ToArray();
         }
 
         /// <summary>

@@ -72,8 +72,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 userName = Uri.EscapeDataString(userName);
                 password = Uri.EscapeDataString(password);
             }
-            var result = $"{uri.Scheme}://{userName}:{password}@{uri.Authority}{uri.PathAndQuery}{uri.Fragment}";
-            return result;
+            return $"{uri.Scheme}://{userName}:{password}@{uri.Authority}{uri.PathAndQuery}{uri.Fragment}";
         }
 
         /// <summary>
@@ -305,7 +304,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     process?.Dispose();
                     return null;
                 }
-                return new ConnectionResult(ConnectionType.Web, connection, openConnectionMode, process, (IBusinessSessionRecordingParameters)BusinessSessionRecordingParameters.Get());
+                return new ConnectionResult(ConnectionType.Web, connection, openConnectionMode, process, BusinessSessionRecordingParameters.Get());
             }
             catch (Exception ex)
             {

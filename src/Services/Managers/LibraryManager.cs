@@ -152,15 +152,9 @@ public static class LibraryManager
             return Array.Empty<string>();
         }
 
-        var libMatches = result.Split("\n");
-
-        List<string> libs = new();
-
         // Cache lines read "name (flags) => path"; the text after the last "=>" is kept, and a
         // line without "=>" is kept whole.
-        libs.AddRange(libMatches.Select(line => line.Split("=>").Last().Trim()));
-
-        return libs.ToArray();
+        return result.Split("\n").Select(line => line.Split("=>").Last().Trim()).ToArray();
     }
     
     private static void RunWhenReady(Action action)
