@@ -75,7 +75,7 @@ internal class Program
 public class ClientProxy : IRDPClientProxy
 {
     private readonly RDPSession rdpSession;
-    private readonly Daldevel.Rpc.Rpc.Client rpcClient;
+    private readonly Client rpcClient;
     private IRDPServerProxy? serverProxy;
     private readonly Dictionary<long, RDPCursor> cursors = new ();
     

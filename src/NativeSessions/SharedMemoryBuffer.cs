@@ -87,7 +87,7 @@ namespace Daldevel.NativeSessions
 
             buffer.Handle = mmap(IntPtr.Zero, (ulong)size, MmapProts.PROT_WRITE | MmapProts.PROT_READ, MmapFlags.MAP_SHARED, fd, 0);
 
-            if (buffer.Handle == Mono.Unix.Native.Syscall.MAP_FAILED)
+            if (buffer.Handle == Syscall.MAP_FAILED)
                 return null;
 
             // The descriptor can be closed after mmap, because the mapping keeps the segment alive
@@ -119,7 +119,7 @@ namespace Daldevel.NativeSessions
             // The descriptor was opened O_RDONLY, so only PROT_READ can be requested here.
             buffer.Handle = mmap(IntPtr.Zero, (ulong)size, MmapProts.PROT_READ, MmapFlags.MAP_SHARED, fd, 0);
 
-            if (buffer.Handle == Mono.Unix.Native.Syscall.MAP_FAILED)
+            if (buffer.Handle == Syscall.MAP_FAILED)
                 return null;
 
             Syscall.close(fd);

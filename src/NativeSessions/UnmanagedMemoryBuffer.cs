@@ -41,14 +41,14 @@ namespace Daldevel.NativeSessions
             if (size <= 0)
                 return null;
 
-            UnmanagedMemoryBuffer rm = new UnmanagedMemoryBuffer()
+            UnmanagedMemoryBuffer buffer = new UnmanagedMemoryBuffer()
             {
                 Size = size,
                 Handle = Marshal.AllocHGlobal(size)
             };
 
-            if (rm.Handle != IntPtr.Zero)
-                return rm;
+            if (buffer.Handle != IntPtr.Zero)
+                return buffer;
 
             return null;
         }

@@ -26,11 +26,11 @@ namespace Daldevel.NativeSessions
         /// Delegates passed to native code are kept in fields so the garbage collector does not
         /// reclaim them while native code still holds their function pointers.
         /// </summary>
-        private Daldevel.Vnc.Native.NativeVnc.DisplayChangeCallback vncDisplayChangeCallback;
-        private Daldevel.Vnc.Native.NativeVnc.DisplayInfo2Callback displayInfoCallback;
-        private Daldevel.Vnc.Native.NativeVnc.RegionUpdatedCallback regionUpdatedCallback;
-        private Daldevel.Vnc.Native.NativeVnc.ServerClipboardCallback serverClipboardCallback;
-        private Daldevel.Vnc.Native.NativeVnc.VerifyCertificateCallback verifyCertificateCallback;
+        private NativeVnc.DisplayChangeCallback vncDisplayChangeCallback;
+        private NativeVnc.DisplayInfo2Callback displayInfoCallback;
+        private NativeVnc.RegionUpdatedCallback regionUpdatedCallback;
+        private NativeVnc.ServerClipboardCallback serverClipboardCallback;
+        private NativeVnc.VerifyCertificateCallback verifyCertificateCallback;
         /// <summary>
         /// -1 means no display has been chosen yet. Plain VNC sessions never change it.
         /// </summary>
@@ -65,12 +65,12 @@ namespace Daldevel.NativeSessions
         {
             if (Context == IntPtr.Zero) return;
 
-            Daldevel.Vnc.Native.NativeVnc.Cancel(Context);
+            NativeVnc.Cancel(Context);
         }
 
         public int Connect()
         {
-            Context = Daldevel.Vnc.Native.NativeVnc.CreateContext(Configuration.Host, Configuration.Port,
+            Context = NativeVnc.CreateContext(Configuration.Host, Configuration.Port,
                 Configuration.Username, Configuration.Password.FromSecureString());
 
             // Stored in fields before registration so they outlive this method.
@@ -79,11 +79,11 @@ namespace Daldevel.NativeSessions
             verifyCertificateCallback = VerifyCertificateCallback;
 
             NativeVnc.SetOnRegionUpdated(Context, regionUpdatedCallback);
-            Daldevel.Vnc.Native.NativeVnc.SetAuthenticationType(Context, Configuration.AuthenticationType);
-            Daldevel.Vnc.Native.NativeVnc.SetPreferredEncoding(Context, Configuration.Encoding);
+            NativeVnc.SetAuthenticationType(Context, Configuration.AuthenticationType);
+            NativeVnc.SetPreferredEncoding(Context, Configuration.Encoding);
 
             if (!string.IsNullOrEmpty(Configuration.ProxyHostName))
-                Daldevel.Vnc.Native.NativeVnc.SetProxyHostname(Context, Configuration.ProxyHostName);
+                NativeVnc.SetProxyHostname(Context, Configuration.ProxyHostName);
 
             // ARD registers display info and server clipboard handlers. Plain VNC instead
             // registers display change, cut text and certificate verification. Both modes share
@@ -118,8 +118,8 @@ namespace Daldevel.NativeSessions
                 return -1;
             }
 
-            Width = (int)Daldevel.Vnc.Native.NativeVnc.GetServerWidth(Context);
-            Height = (int)Daldevel.Vnc.Native.NativeVnc.GetServerHeight(Context);
+            Width = (int)NativeVnc.GetServerWidth(Context);
+            Height = (int)NativeVnc.GetServerHeight(Context);
 
             // Uses 4 bytes per pixel; for example, 1920x1080 gives 8,294,400 bytes.
             MemoryBuffer = UnmanagedMemoryBuffer.NewInstance(Width * Height * 4);
@@ -143,7 +143,7 @@ namespace Daldevel.NativeSessions
 
             if (Context == IntPtr.Zero) return;
 
-            Daldevel.Vnc.Native.NativeVnc.RequestFramebufferUpdate(Context, false);
+            NativeVnc.RequestFramebufferUpdate(Context, false);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Daldevel.NativeSessions
         {
             if (text != null)
             {
-                Daldevel.Vnc.Native.NativeVnc.SendClipboard(Context, text, text.Length);
+                NativeVnc.SendClipboard(Context, text, text.Length);
             }
         }
 
@@ -174,7 +174,7 @@ namespace Daldevel.NativeSessions
             {
                 // Keysyms are sent exactly as given, without the modifier remapping that
                 // SendKeyboardInput applies.
-                Daldevel.Vnc.Native.NativeVnc.SendKeyboardInput(Context, 0, command.keysym, command.down);
+                NativeVnc.SendKeyboardInput(Context, 0, command.keysym, command.down);
             }
         }
 
@@ -193,7 +193,7 @@ namespace Daldevel.NativeSessions
                 _ => keysym
             };
 
-            Daldevel.Vnc.Native.NativeVnc.SendKeyboardInput(Context, 0, correctedKeysym, down);
+            NativeVnc.SendKeyboardInput(Context, 0, correctedKeysym, down);
         }
 
         public void SendMouseInput(int mask, int x, int y)
@@ -202,7 +202,7 @@ namespace Daldevel.NativeSessions
 
             // The mask is cast to a byte and the coordinates to 16 bits; for example, x = 70000
             // becomes 4464.
-            Daldevel.Vnc.Native.NativeVnc.SendMouseInput(Context, (byte)mask, (ushort)x, (ushort)y);
+            NativeVnc.SendMouseInput(Context, (byte)mask, (ushort)x, (ushort)y);
         }
 
         public void SetSessionVisibility(bool visible, string message)
@@ -299,8 +299,8 @@ namespace Daldevel.NativeSessions
                 return;
 
             var session = SessionsByContext[context];
-            session.Width = (int)Daldevel.Vnc.Native.NativeVnc.GetServerWidth(session.Context);
-            session.Height = (int)Daldevel.Vnc.Native.NativeVnc.GetServerHeight(session.Context);
+            session.Width = (int)NativeVnc.GetServerWidth(session.Context);
+            session.Height = (int)NativeVnc.GetServerHeight(session.Context);
 
             session.MemoryBuffer?.Dispose();
             session.MemoryBuffer = UnmanagedMemoryBuffer.NewInstance(session.Width * session.Height * 4);
@@ -332,7 +332,7 @@ namespace Daldevel.NativeSessions
 
             while (session.IsRunning)
             {
-                Daldevel.Vnc.Native.NativeVnc.WaitForSingleObject(session.Context);
+                NativeVnc.WaitForSingleObject(session.Context);
 
                 int res;
                 // Holding the buffer's lock keeps other holders of the same lock out while native
@@ -340,7 +340,7 @@ namespace Daldevel.NativeSessions
                 lock (session.MemoryBuffer.Lock)
                 {
                     session.SetDisplayBuffer();
-                    res = Daldevel.Vnc.Native.NativeVnc.CheckEventHandles(session.Context);
+                    res = NativeVnc.CheckEventHandles(session.Context);
                 }
 
                 if (res < 0)
@@ -350,8 +350,8 @@ namespace Daldevel.NativeSessions
                 if (session.resolutionChanged)
                 {
                     session.resolutionChanged = false;
-                    session.Width = (int)Daldevel.Vnc.Native.NativeVnc.GetServerWidth(session.Context);
-                    session.Height = (int)Daldevel.Vnc.Native.NativeVnc.GetServerHeight(session.Context);
+                    session.Width = (int)NativeVnc.GetServerWidth(session.Context);
+                    session.Height = (int)NativeVnc.GetServerHeight(session.Context);
                     IMemoryBuffer old = session.MemoryBuffer;
                     session.MemoryBuffer = UnmanagedMemoryBuffer.NewInstance(session.Width * session.Height * 4);
                     old.Dispose();

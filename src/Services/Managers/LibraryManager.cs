@@ -145,7 +145,7 @@ public static class LibraryManager
             return Array.Empty<string>();
         }
 
-        Services.Helpers.TerminalHelper.RunCommand("sh", new[] { "-c", $"\"/sbin/ldconfig -p | grep {libName}\"" }, out string result, out _);
+        TerminalHelper.RunCommand("sh", new[] { "-c", $"\"/sbin/ldconfig -p | grep {libName}\"" }, out string result, out _);
 
         if (string.IsNullOrEmpty(result))
         {
