@@ -35,7 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The data file of the data source in the program's folder.
         /// </summary>
-        public static string DataSourceFileName => Path.Combine(ApplicationDataDirectory, ApplicationManager.Descriptor.OptionBaseFileName + ".rdm");
+        public static string DataSourceFileName => Path.Combine(ApplicationDataDirectory, ApplicationManager.Descriptor.OptionBaseFileName + ApplicationManager.Descriptor.DefaultExtension);
 
         /// <summary>
         /// The log file in the program's folder.

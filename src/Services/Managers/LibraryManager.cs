@@ -91,13 +91,13 @@ public static class LibraryManager
         else
         {
             // The native UTF-8 copy lives until the method ends, covering both attempts.
-            using var libFullPathAnsi = new Utf8StringContainer(libFullPath);
+            using var libFullPathUtf8 = new Utf8StringContainer(libFullPath);
 
-            if (!TryDlopen(dlopen, dlerror, libFullPathAnsi, RTLD_LAZY + RTLD_DEEPBIND))
+            if (!TryDlopen(dlopen, dlerror, libFullPathUtf8, RTLD_LAZY + RTLD_DEEPBIND))
             {
                 // Reached when the first attempt fails or its binding throws, for example when
                 // libdl cannot be found.
-                TryDlopen(dlopen_libc, dlerror_libc, libFullPathAnsi, RTLD_LAZY + RTLD_DEEPBIND);
+                TryDlopen(dlopen_libc, dlerror_libc, libFullPathUtf8, RTLD_LAZY + RTLD_DEEPBIND);
             }
         }
     }
